@@ -1,0 +1,34 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace CardGameUIEffect {
+  public class ToastController : MonoBehaviour {
+    [Tooltip("Toast pop up duration")]
+    public float duration = 2f;
+    private bool pendingDestroy;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+      pendingDestroy = false;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+      // The flag keeps Update from starting another timer every frame while one is already
+      // running.
+      if (gameObject.activeSelf && !pendingDestroy) {
+        pendingDestroy = true;
+        StartCoroutine(SelfDisable());
+      }
+    }
+
+    IEnumerator SelfDisable() {
+      yield return new WaitForSeconds(duration);
+      this.gameObject.SetActive(false);
+      pendingDestroy = false;
+    }
+  }
+}

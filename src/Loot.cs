@@ -1,0 +1,229 @@
+using Newtonsoft.Json;
+using System.Collections.Generic;
+using UnityEngine;
+using Sirenix.Utilities;
+
+/// <summary>
+/// A loot bundle that may hold cards, crystals and tokens; any of the three lists can be null.
+/// </summary>
+[System.Serializable]
+public class Loot
+{
+    public string id;
+    public List<IDValue> cards;
+    public List<Crystal> crystals;
+    public List<Token> tokens;
+
+    public LootType type;
+    public LootRarityType rarity;
+    public bool exclusive;
+
+    public Loot(string id, LootType type, bool exclusive, LootRarityType rarity, List<IDValue> cards = null, List<Crystal> crystals = null, List<Token> tokens = null)
+    {
+        this.id = id;
+        this.cards = cards;
+        this.crystals = crystals;
+        this.tokens = tokens;
+        this.type = type;
+        this.rarity = rarity;
+        this.exclusive = exclusive;
+    }
+
+    public Loot() { }
+
+    /// <summary>
+    /// Merges only the first non-empty list of the other loot, checked in order cards, crystals,
+    /// tokens. A bundle holding cards and crystals contributes only its cards.
+    /// </summary>
+    public void combineLoot(Loot loot) 
+    {
+        if (!loot.cards.IsNullOrEmpty()) 
+        {
+            if (this.cards != null)
+            {
+                this.cards.AddRange(loot.cards);
+            }
+            else 
+            {
+                this.cards = new List<IDValue>();
+                this.cards.AddRange(loot.cards);
+            }
+        }
+        else if (!loot.crystals.IsNullOrEmpty()) 
+        {
+            if (this.crystals != null)
+            {
+                this.crystals.AddRange(loot.crystals);
+            }
+            else 
+            {
+                this.crystals = new List<Crystal>();
+                this.crystals.AddRange(loot.crystals);
+            }
+        }
+        else if (!loot.tokens.IsNullOrEmpty()) 
+        {
+            if (this.tokens != null)
+            {
+                this.tokens.AddRange(loot.tokens);
+            }
+            else 
+            {
+                this.tokens = new List<Token>();
+                this.tokens.AddRange(loot.tokens);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Picks random entries, with repeats possible, until lootLength items are chosen. Each pass
+    /// takes one item from every non-empty list, so the total can exceed lootLength; e.g. length 2
+    /// with three lists filled yields 3 items.
+    /// </summary>
+    public void TrimLoot(int lootLength) 
+    {
+        int count = 0;
+        int count2 = 0;
+        List<IDValue> cardsTrim = new List<IDValue>();        
+        List<Crystal> crystalsTrim = new List<Crystal>();
+        List<Token> tokensTrim = new List<Token>();
+
+        while (count < lootLength) 
+        {
+            if (!cards.IsNullOrEmpty()) 
+            {
+                cardsTrim.Add(cards[Random.Range(0,cards.Count)]);
+                count++;
+            }
+
+            if (!crystals.IsNullOrEmpty()) 
+            {
+                crystalsTrim.Add(crystals[Random.Range(0, crystals.Count)]);
+                count++;
+            }
+
+            if (!tokens.IsNullOrEmpty())
+            {
+                tokensTrim.Add(tokens[Random.Range(0, tokens.Count)]);
+                count++;
+            }
+
+            // Stops after lootLength + 1 passes so that all-empty lists cannot loop forever.
+            count2++;
+            if (count2 > lootLength) 
+            {
+                Debug.LogError("Loot trimming timeout");
+                break;
+            }
+        }
+
+        // Lists that were empty or null become empty lists after trimming.
+        cards = cardsTrim;
+        tokens = tokensTrim;
+        crystals = crystalsTrim;
+
+        Debug.Log("Loot has been trimmed, total cards: " + cards.Count.ToString() + " total crystals: " + crystals.Count.ToString() + " total tokens: " + tokens.Count.ToString());
+    }
+
+    /// <summary>
+    /// Builds a new non-exclusive bundle of random picks, keeping the id, type and rarity. Every
+    /// call to AddRandomLoot adds up to two items, so the result can hold more than amount.
+    /// </summary>
+    public Loot GetRandomLoots(int amount)
+    {
+        Loot newLoot = new Loot(this.id,this.type,false,this.rarity,new List<IDValue>(),new List<Crystal>(),new List<Token>());
+
+        for (int i = 0; i < amount; i++)
+        {
+            AddRandomLoot();
+        }
+
+        void AddRandomLoot() 
+        {
+            // Picks one of the three categories uniformly; the range upper bound is exclusive.
+            int rnd = Random.Range(0, 3);
+
+            if (rnd == 0 && !AddRandomCard())
+            { 
+                return;
+            }
+            if (rnd == 1 && !AddRandomCrystals())
+            {
+                return;
+            }
+            if (rnd == 2 && !AddRandomTokens())
+            {
+                return;
+            }
+
+            // Reached both after a successful pick and after a pick that failed with a
+            // non-matching rnd, so a second item is added, taken from the first non-empty list.
+            if (!cards.IsNullOrEmpty())
+            {
+                AddRandomCard();
+            }
+            else if (!crystals.IsNullOrEmpty())
+            {
+                AddRandomCrystals();
+            }
+            else if (!tokens.IsNullOrEmpty())
+            {
+                AddRandomTokens();
+            }
+            else 
+            {
+                Debug.LogError("No loot could be added, all the loot list are empty");
+            }
+        }
+
+        // Each helper returns false when its list is null or empty, so the caller can tell whether
+        // anything was added.
+        bool AddRandomCard()
+        {
+            if (!cards.IsNullOrEmpty())
+            {
+                int rnd = Random.Range(0, cards.Count);
+                newLoot.cards.Add(cards[rnd]);
+                return true;
+            }
+            return false;
+        }
+        bool AddRandomCrystals()
+        {
+            if (!crystals.IsNullOrEmpty())
+            {
+                int rnd = Random.Range(0, crystals.Count);
+                newLoot.crystals.Add(crystals[rnd]);
+                return true;
+            }
+            return false;
+        }
+        bool AddRandomTokens()
+        {
+            if (!tokens.IsNullOrEmpty())
+            {
+                int rnd = Random.Range(0, tokens.Count);
+                newLoot.tokens.Add(tokens[rnd]);
+                return true;
+            }
+            return false;
+        }
+
+        return newLoot;
+    }
+    
+    public string toJSON()
+    {
+        return JsonConvert.SerializeObject(this);
+    }
+
+    public static Loot fromJSON(string json)
+    {
+        return JsonConvert.DeserializeObject<Loot>(json);
+    }
+
+    public static List<Loot> fromJSONPlural(string json)
+    {
+        return JsonConvert.DeserializeObject<List<Loot>>(json);
+    }
+}

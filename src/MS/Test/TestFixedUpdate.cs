@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace MS.Test
+{
+    [HelpURL("")]
+    public class TestFixedUpdate : MonoBehaviour
+    {
+        private void FixedUpdate()
+        {
+
+        }
+    }
+}

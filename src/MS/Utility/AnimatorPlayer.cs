@@ -1,0 +1,94 @@
+using System.Collections;
+using System.Collections.Generic;
+using Sirenix.Serialization;
+using UnityEngine;
+using Sirenix.Utilities;
+
+namespace MS.Utility
+{
+    /// <summary>
+    /// Plays a set of animator states, either all of them or one random one.
+    /// </summary>
+    [System.Serializable]
+    public class AnimatorPlayer
+    {
+        [Tooltip("If this is true only 1 random animation state will play")]
+        public bool playRandom;
+        public AnimatorState[] animatorStates;
+
+
+        public void Play()
+        {
+            if (animatorStates.IsNullOrEmpty())
+            {
+                return;
+            }
+
+            if (playRandom)
+            {
+                // Random.Range excludes the upper bound, so every state can be picked.
+                animatorStates[Random.Range(0, animatorStates.Length)].Play();
+                return;
+            }
+            for (int i = 0; i < animatorStates.Length; i++)
+            {
+                animatorStates[i].Play();
+            }
+        }
+
+        /// <summary>
+        /// Each state is also delayed by the same wait again, so the total delay is twice
+        /// waitForSeconds.
+        /// </summary>
+        public IEnumerator PlayDelayed(WaitForSeconds waitForSeconds)
+        {
+            yield return waitForSeconds;
+            for (int i = 0; i < animatorStates.Length; i++)
+            {
+                animatorStates[i].PlayDelayed(waitForSeconds);
+            }
+
+        }
+
+        public IEnumerator PlayAndWaitForAnimationEnd()
+        {
+            if (animatorStates.IsNullOrEmpty())
+            {
+                yield break;
+            }
+
+            for (int i = 0; i < animatorStates.Length; i++)
+            {
+                // Play already plays all states, so this calls it once per state.
+                Play();
+            }
+
+            // Waits one frame so the animator reports the new state before its length is read.
+            yield return null;
+
+            float duration = 0;
+
+            for (int i = 0; i < animatorStates.Length; i++)
+            {
+                float d = animatorStates[i].animator.GetCurrentAnimatorStateInfo(animatorStates[i].stateLayerIndex).length;
+                if (d > duration)
+                {
+                    duration = d;
+                }
+            }
+
+            // Waits for the longest state, e.g. lengths 0.5 and 1.2 give 1.2 seconds.
+            yield return new WaitForSeconds(duration);
+        }
+
+        static bool IsValid(AnimatorState[] animatorStates)
+        {
+            return !animatorStates.IsNullOrEmpty();
+        }
+
+
+        #region INSPECTOR
+        bool MultipleStates => !animatorStates.IsNullOrEmpty() && animatorStates.Length > 1;
+        #endregion
+    }
+}

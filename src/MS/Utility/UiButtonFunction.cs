@@ -1,0 +1,33 @@
+using UnityEngine;
+using UnityEngine.UI;
+namespace MS.Utility
+{
+    [HelpURL("")]
+    public class UiButtonFunction : MonoBehaviour
+    {
+        public Button Button { get; private set; }
+
+        public virtual void Awake()
+        {
+            Button = GetComponent<Button>();
+        }
+
+        /// <summary>
+        /// Listener is added on every enable and all listeners are removed on disable, including
+        /// ones added elsewhere.
+        /// </summary>
+        public virtual void OnEnable()
+        {
+            Button.onClick.AddListener(OnClick);
+        }
+
+        public virtual void OnClick()
+        {
+
+        }
+        public virtual void OnDisable()
+        {
+            Button.onClick.RemoveAllListeners();
+        }
+    }
+}

@@ -1,6 +1,5 @@
 using System;
 using AxieMixer.Unity;
-using AxieOffline;
 using Spine;
 using Spine.Unity;
 using UnityEngine;

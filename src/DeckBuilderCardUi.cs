@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UnityEngine.Video;
 
 /// <summary>
 /// One deck-builder tile for a single owned card: shows name, image, stats, equip slot and a count,

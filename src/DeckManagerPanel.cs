@@ -738,7 +738,7 @@ public class DeckManagerPanel : SingletonBehaviourUI<DeckManagerPanel>
                 GameData.instance.decks[a].playerCards = SelectedCards;
                 // A deck without a server id has never been created there, so it is POSTed;
                 // otherwise it is PATCHed.
-                MainMenuManager._instance.saveDeck(GameData.instance.decks[a], string.IsNullOrEmpty(GameData.instance.decks[a].id)? RequestMethod.Post : RequestMethod.Patch);
+                MainMenuManager._instance.saveDeck(GameData.instance.decks[a], string.IsNullOrEmpty(GameData.instance.decks[a].id)? RequestMethod.POST : RequestMethod.PATCH);
                 SaveLocalData(GameData.instance.decks[a]);
             }
         }
@@ -750,7 +750,7 @@ public class DeckManagerPanel : SingletonBehaviourUI<DeckManagerPanel>
         Deck deck = new Deck(null, false, deckNameTmpInputField.text, GameData.instance.getPlayer(), SelectedCards);
         GameData.instance.decks.Add(deck);
 
-        MainMenuManager._instance.saveDeck(deck, string.IsNullOrEmpty(deck.id) ? RequestMethod.Post : RequestMethod.Patch);
+        MainMenuManager._instance.saveDeck(deck, string.IsNullOrEmpty(deck.id) ? RequestMethod.POST : RequestMethod.PATCH);
         SaveLocalData(deck);
     }
 

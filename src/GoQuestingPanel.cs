@@ -29,14 +29,14 @@ public class GoQuestingPanel : SingletonBehaviourUI<GoQuestingPanel>
         }
         else
         {
-            // onFail is null, so on a failed fetch the panel keeps whatever tiles it showed
+            // fail is null, so on a failed fetch the panel keeps whatever tiles it showed
             // before.
             MainMenuManager._instance.fetchQuests(
-                onSuccess: () =>
+                success: () =>
                 {
                     UpdateUi();
                 }, 
-                onFail: null
+                fail: null
             );
         }
     }

@@ -1,4 +1,3 @@
-using Hellmade.Sound;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

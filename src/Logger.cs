@@ -9,7 +9,8 @@ public enum LootType
     crystal,
     token,
     relic,
-    cosmetic
+    cosmetic,
+    none
 
 }
 

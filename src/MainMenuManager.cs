@@ -1,9 +1,5 @@
-using BackendAPI;
-using BackendAPI.Models;
 using DG.Tweening;
 using Newtonsoft.Json.Linq;
-using Ralvavan;
-using Ralvavan.Dsl;
 using Spine.Unity;
 using System;
 using System.Collections;
@@ -698,7 +694,7 @@ public class MainMenuManager : MonoBehaviour {
                         url = url
                     }
                 };
-                StartCoroutine(MessagePopup.Instance.Show(messagePopupContents.ToArray(), yesAction: () => { isTestingQuestRoom = false; MessagePopup.Instance.Hide(); }, noAction: () => { isTestingQuestRoom = false; MessagePopup.Instance.Hide(); }));
+                StartCoroutine(MessagePopup.Instance.Show(messagePopupContents.ToArray(), submitCallback: () => { isTestingQuestRoom = false; MessagePopup.Instance.Hide(); }, leaveCallback: () => { isTestingQuestRoom = false; MessagePopup.Instance.Hide(); }));
             }
         } else {
             MessagePanel.Show().ShowMessage("Failed to load assets.\nTrying again...");

@@ -1,9 +1,7 @@
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;
-using MS.Loader;
 using MS;
-using I2.Loc;
 
 /// <summary>
 /// Main menu buttons. Each one plays the click sound, opens its target and hides this panel.

@@ -4,7 +4,6 @@ using MS.Tooltip;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using static BattleCard;
 
 /// <summary>
 /// Card widget for one PlayerCard. Shows image, name, equip slot, combat bonus, crystal cost and
@@ -408,7 +407,7 @@ public class PlayableCard : MonoBehaviour, IEndDragHandler
                 }
 
                 break;
-            case RoomType.Mystery:
+            case RoomType.Quest:
                 break;
             case RoomType.Treasure:
                 break;

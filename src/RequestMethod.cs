@@ -6,5 +6,6 @@ public enum RequestMethod
     GET,
     POST,
     PUT,
-    DELETE
+    DELETE,
+    PATCH
 }

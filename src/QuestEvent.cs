@@ -3,18 +3,20 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// A room holds at most one kind of encounter in practice; image and playerActions are required.
+/// A room of the run (the /quest-events entity). It holds at most one kind of encounter in
+/// practice; the full constructor requires image and playerActions.
 /// </summary>
 [System.Serializable]
-public class Room
+public class QuestEvent
 {
+    public string id;
     public string image;
     public MonsterRoom monsterRoom;
     public List<PlayerAction> playerActions;
     public TrapRoom trapRoom;
     public TreasureRoom treasureRoom;
 
-    public Room(string image, List<PlayerAction> playerActions, MonsterRoom monsterRoom = null, TrapRoom trapRoom = null, TreasureRoom treasureRoom = null)
+    public QuestEvent(string image, List<PlayerAction> playerActions, MonsterRoom monsterRoom = null, TrapRoom trapRoom = null, TreasureRoom treasureRoom = null)
     {
         if (image == null || playerActions == null) 
         {
@@ -28,13 +30,20 @@ public class Room
         this.trapRoom = trapRoom;
     }
 
+    public QuestEvent() { }
+
     public string toJSON()
     {
         return JsonConvert.SerializeObject(this);
     }
 
-    public static Room fromJSON(string json)
+    public static QuestEvent fromJSON(string json)
     {
-        return JsonConvert.DeserializeObject<Room>(json);
+        return JsonConvert.DeserializeObject<QuestEvent>(json);
+    }
+
+    public static List<QuestEvent> fromJSONPlural(string json)
+    {
+        return JsonConvert.DeserializeObject<List<QuestEvent>>(json);
     }
 }

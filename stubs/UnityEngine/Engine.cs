@@ -22,7 +22,9 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         static List<Component> deferredWake;
         internal static Action afterFrame;
-        internal static readonly List<string> tags = new List<string> { "Untagged", "Respawn", "Finish", "EditorOnly", "MainCamera", "Player", "GameController" };
+        static readonly List<string> tags = new List<string> { "Untagged", "Respawn", "Finish", "EditorOnly", "MainCamera", "Player", "GameController" };
+        /// <summary>The project's tags: Unity's built-in ones and every tag given to an object.</summary>
+        public static IReadOnlyList<string> Tags => tags;
 
         /// <summary>Builds a scene by name; set by the start (see SceneManager.LoadScene).</summary>
         public static Action<string> SceneBuilder;

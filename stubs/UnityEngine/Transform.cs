@@ -65,7 +65,7 @@ namespace UnityEngine
         public void SetParent(Transform newParent) => SetParent(newParent, true);
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
-            if (newParent == parentRef) return;
+            if (newParent == parentRef || newParent == this) return;
             Vector3 pos = position, scale = lossyScale;
             Quaternion rot = rotation;
             bool wasActive = gameObject.activeInHierarchy;

@@ -100,7 +100,7 @@ public class CharacterSelectionManager : Singleton<CharacterSelectionManager>
     {
         if (axieId != null)
         {
-            new WebRequest(this, "https://assets.axieinfinity.com/axies/" + axieId.id + "/axie/axie-full-transparent.png", (Sprite sprite) =>
+            new WebRequest(this, (Environment.GetEnvironmentVariable("GAME_IMAGES_URL") ?? "https://assets.axieinfinity.com") + "/axies/" + axieId.id + "/axie/axie-full-transparent.png", (Sprite sprite) =>
             {
                 CharacterData characterData = PlayerStats.Instance.addCharacter(axieId, sprite);
                 instantiateCharacterSelection?.Invoke(characterData);

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class GameConfig
 {
-    private static string parentURL  = "https://api.game-backend.example/api";
+    private static string parentURL  = System.Environment.GetEnvironmentVariable("GAME_API_URL") ?? "https://api.game-backend.example/api";
     private static string deckEndpoint = "/decks";
     private static string userProfileEndpoint = "/user-profiles";
     /// <summary>
@@ -38,7 +38,12 @@ public class GameConfig
     /// <summary>
     /// Absolute address outside parentURL, so changing parentURL does not move it.
     /// </summary>
-    private static string axieGraphqlURL = "https://graphql-gateway.axieinfinity.com/graphql";
+    private static string axieGraphqlURL = System.Environment.GetEnvironmentVariable("GAME_GRAPHQL_URL") ?? "https://graphql-gateway.axieinfinity.com/graphql";
+
+    /// <summary>
+    /// The sign-in server and realm, read by KeycloakOIDC.
+    /// </summary>
+    private static string authURL = System.Environment.GetEnvironmentVariable("GAME_AUTH_URL") ?? "https://auth.game-backend.example/auth/realms/game";
 
     /// <summary>
     /// Fetch the starting hand in the selected deck
@@ -79,6 +84,11 @@ public class GameConfig
     public static string getAxieGraphqlEndPoint()
     {
         return axieGraphqlURL;
+    }
+
+    public static string getAuthEndPoint()
+    {
+        return authURL;
     }
 
 

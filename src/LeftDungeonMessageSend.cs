@@ -68,7 +68,7 @@ class LeftDungeonMessageSend
     
     public static void sendMessage(string dungeonId)
     {
-        string brokerUrl = "amqps://eventhub.example:443";
+        string brokerUrl = Environment.GetEnvironmentVariable("GAME_BROKER_URL") ?? "amqps://eventhub.example:443";
         string address = "left-dungeon-events";
         
         Console.WriteLine("data path is: " + UnityEngine.Application.dataPath);

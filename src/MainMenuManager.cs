@@ -1399,7 +1399,7 @@ public class MainMenuManager : MonoBehaviour {
         JObject bodyJsonObject = new JObject();
         bodyJsonObject.Add(new JProperty("query", query));
 
-        var wr = new UnityWebRequest("https://graphql-gateway.axieinfinity.com/graphql", "POST");
+        var wr = new UnityWebRequest(GameConfig.getAxieGraphqlEndPoint(), "POST");
 
         byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(bodyJsonObject.ToString().ToCharArray());
 

@@ -65,7 +65,7 @@ class PlayerCardMessageSend
 
     public static void sendMessage(PlayerCard card, bool addingCard, bool removingCard)
     {
-        string brokerUrl = "amqps://eventhub.example:443";
+        string brokerUrl = Environment.GetEnvironmentVariable("GAME_BROKER_URL") ?? "amqps://eventhub.example:443";
         string address = "playercards-events";
         UnityEngine.Debug.Log("data path is: " + UnityEngine.Application.dataPath);
 

@@ -67,7 +67,7 @@ namespace UnityEngine
         {
             var so = (T)Activator.CreateInstance(typeof(T), true);
             Cloner.FillSerialized(so);
-            return so;
+            return Engine.Load(so);
         }
     }
 }

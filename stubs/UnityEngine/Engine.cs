@@ -55,21 +55,21 @@ namespace UnityEngine
         static MethodInfo Message(Type type, string name, int args)
         {
             if (messages.TryGetValue((type, name), out var m)) return m;
-            for (var t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            for (var t = type; m == null && t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
                 m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                     .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args);
             return messages[(type, name)] = m;
         }
 
-        /// <summary>Calls a message method on a MonoBehaviour if it has one; exceptions are logged, as Unity does.</summary>
-        internal static void Send(Component c, string name, params object[] args)
+        /// <summary>Calls a message method on a MonoBehaviour or ScriptableObject if it has one; exceptions are logged, as Unity does.</summary>
+        internal static void Send(Object target, string name, params object[] args)
         {
-            if (!(c is MonoBehaviour mb) || c.destroyed) return;
-            var m = Message(c.GetType(), name, args.Length);
+            if (!(target is MonoBehaviour || target is ScriptableObject) || target.destroyed) return;
+            var m = Message(target.GetType(), name, args.Length);
             if (m == null) return;
             try
             {
-                if (m.Invoke(c, args) is IEnumerator routine && name == "Start") mb.StartCoroutine(routine);
+                if (m.Invoke(target, args) is IEnumerator routine && name == "Start") ((MonoBehaviour)target).StartCoroutine(routine);
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
         }
@@ -232,9 +232,18 @@ namespace UnityEngine
                 if (!c.done && ready(c)) c.Advance();
         }
 
-        /// <summary>Drops every object and resets the clock: a fresh engine for the next test or start.</summary>
+        /// <summary>Loads an asset whose serialized fields are set: Awake and OnEnable, as Unity does on load.</summary>
+        public static T Load<T>(T asset) where T : ScriptableObject
+        {
+            Send(asset, "Awake");
+            Send(asset, "OnEnable");
+            return asset;
+        }
+
+        /// <summary>Tears every object down (OnDisable, OnDestroy) and resets the clock: a fresh engine for the next test or start.</summary>
         public static void Reset()
         {
+            foreach (var root in roots.ToArray()) DestroyNow(root);
             foreach (var c in coroutines.ToArray()) c.Stop();
             foreach (var g in all.ToArray()) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
             all.Clear(); roots.Clear(); behaviours.Clear(); pendingStart.Clear(); destroyQueue.Clear();

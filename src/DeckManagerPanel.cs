@@ -249,11 +249,10 @@ public class DeckManagerPanel : SingletonBehaviourUI<DeckManagerPanel>
     {
         // Only a loaded deck can be marked selected, because the flag is stored on the entry keyed
         // by currentLoadedDeckName.
-        if(arg0 && currentLoadedDeckName.IsNullOrWhitespace())
+        if(currentLoadedDeckName.IsNullOrWhitespace())
         {
-            Singleton<PromptPopup>.Instance.ShowMessage("No deck is loaded so you there is nothing to select!", null, null, null, null, "OK", "");
-            // Setting isOn back to false fires this handler again with false, which then reaches
-            // the dictionary write below with an empty name.
+            if (arg0) Singleton<PromptPopup>.Instance.ShowMessage("No deck is loaded so you there is nothing to select!", null, null, null, null, "OK", "");
+            // Setting isOn back to false fires this handler again with false, which returns here.
             selectedToggle.isOn = false;
             return;
         } 
@@ -310,6 +309,8 @@ public class DeckManagerPanel : SingletonBehaviourUI<DeckManagerPanel>
         if (SelectedCards.Count >= 10 && !IsBurnCardsMode)
         {
             Singleton<PromptPopup>.Instance.ShowMessage("This deck is full, you have to remove a card before you can add another one.", null, null, null, null, "OK", "");
+            // The tile counted the click before raising it; the refused card goes back to its count.
+            ((DeckBuilderCardUi)sender).AddCardAmount(1);
             return;
         }
 
@@ -799,10 +800,8 @@ public class DeckManagerPanel : SingletonBehaviourUI<DeckManagerPanel>
         Singleton<PromptPopup>.Instance.ShowMessage("Are you sure you want to delete deck: " + savedDeckName + " ?", null, () => 
         {
             //Delete the server deck version
-            for (int a = 0; a < GameData.instance.decks.Count; a++)
+            for (int a = GameData.instance.decks.Count - 1; a >= 0; a--)
             {
-                // RemoveAt inside a forward loop skips the next element, so two neighbouring decks
-                // with the same name are not both deleted.
                 if (GameData.instance.decks[a].name == savedDeckName)
                 {
                     MainMenuManager._instance.deleteDeck(GameData.instance.decks[a]);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -92,7 +93,7 @@ public class Commands
     {
         foreach ((GameObject root, string prefix) in Screens())
         {
-            foreach (Transform child in root.transform) Print(child, prefix + child.name);
+            foreach (Transform child in root.transform) Print(child, prefix + Name(child));
         }
     }
 
@@ -121,8 +122,28 @@ public class Commands
         foreach (Transform child in node)
         {
             // A button's label is shown on the button's own line.
-            if (button == null || child.childCount > 0 || Label(child) == null) Print(child, path + "/" + child.name);
+            if (button == null || child.childCount > 0 || Label(child) == null) Print(child, path + "/" + Name(child));
         }
+    }
+
+    /// <summary>The n-th of same-named siblings (n from 2) reads "name#n".</summary>
+    static string Name(Transform node)
+    {
+        int n = 1;
+        for (int i = 0; i < node.GetSiblingIndex(); i++) if (node.parent.GetChild(i).name == node.name) n++;
+        return n == 1 ? node.name : node.name + "#" + n;
+    }
+
+    static Transform Walk(Transform node, string path)
+    {
+        foreach (string part in path.Split('/'))
+        {
+            Match nth = Regex.Match(part, @"^(.+)#(\d+)$");
+            string name = nth.Success ? nth.Groups[1].Value : part;
+            node = node.Cast<Transform>().Where(child => child.name == name).Skip(nth.Success ? int.Parse(nth.Groups[2].Value) - 1 : 0).FirstOrDefault();
+            if (node == null) return null;
+        }
+        return node;
     }
 
     static string Label(Transform node)
@@ -130,14 +151,14 @@ public class Commands
         return node.GetComponentInChildren<Text>()?.text ?? node.GetComponentInChildren<TMP_Text>()?.text;
     }
 
-    /// <summary>A path under MainCanvas, a path from another UI root ("/Root/..."), or the name of a unique active object.</summary>
+    /// <summary>A path under MainCanvas, a path from another UI root ("/Root/..."), or the name of a unique active object; "name#n" picks the n-th of same-named siblings.</summary>
     static GameObject Find(string path)
     {
         foreach ((GameObject root, string prefix) in Screens())
         {
             if (prefix == "" || path.StartsWith(prefix))
             {
-                Transform found = root.transform.Find(path.Substring(prefix.Length));
+                Transform found = Walk(root.transform, path.Substring(prefix.Length));
                 if (found != null && found.gameObject.activeInHierarchy) return found.gameObject;
             }
         }
@@ -183,6 +204,11 @@ public class Commands
         if (button != null) Guard(() => clicked = button.Click());
         else if (toggle != null) Guard(() => clicked = toggle.Click());
         else clicked = Send<IPointerClickHandler>(target, h => h.OnPointerClick(pointer));
+        // As in Unity, the other click handlers on a button's or toggle's object get the click too.
+        if (clicked && (button != null || toggle != null))
+        {
+            foreach (IPointerClickHandler h in target.GetComponents<Behaviour>().Where(b => b.isActiveAndEnabled).OfType<IPointerClickHandler>()) Guard(() => h.OnPointerClick(pointer));
+        }
         if (!clicked && !handled) output.WriteLine(target.name + " does not respond");
     }
 

@@ -21,6 +21,7 @@ public static class Prefabs
         MessagePanel();
         LoadingPanel();
         PromptPopup();
+        DeckManagerPrefabs.Register();
     }
 
     /// <summary>A panel prefab at Prefabs/UI/Panels/&lt;class&gt;, which SingletonBehaviourUI.Show loads.</summary>

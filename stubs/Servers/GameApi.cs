@@ -11,7 +11,8 @@ namespace StandIn
     public class GameApi
     {
         // The collection each relation field points to: an id (or a list of ids) given there is
-        // replaced by that entry, inlined whole; an object given there is kept as it is.
+        // replaced by that entry, inlined whole, and so is an object whose id names a stored entry
+        // (Strapi's long hand {id}); any other object given there is kept as it is.
         static readonly Dictionary<string, string> Relations = new Dictionary<string, string>
         {
             ["card"] = "cards", ["cards"] = "cards", ["monsterHand"] = "cards", ["traps"] = "cards",
@@ -70,6 +71,7 @@ namespace StandIn
 
         static JToken Inline(JToken value, string col, IDictionary<string, JArray> store, List<string> chain)
         {
+            if (value is JObject given && Find(store, col, Str(given["id"])) != null) value = given["id"];
             if (!(value is JValue v) || v.Value == null) return value;
             JObject target = Find(store, col, Str(v));
             return target == null ? new JObject { ["id"] = Str(v) } : Resolve((JObject)target.DeepClone(), store, chain.Append(col).ToList(), chain.Contains(col));

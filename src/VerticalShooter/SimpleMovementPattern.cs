@@ -90,7 +90,8 @@ namespace VerticalShooter
         {
             base.ManagedUpdate();
             
-            if (this.findMovePointsByTag)
+            // Claimed points are inactive by design, so only unclaimed ones are searched again.
+            if (this.findMovePointsByTag && !this.claimMovePoints)
             {
                 /* Check if pointA is still active */
                 if (!this.pointA.gameObject.activeInHierarchy)

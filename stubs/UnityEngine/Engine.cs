@@ -94,12 +94,13 @@ namespace UnityEngine
             if (c is Behaviour b && b.enabled && !c.destroyed && c.gameObject.activeInHierarchy) Send(c, "OnEnable");
         }
 
+        /// <summary>The object and its descendants; activeOnly skips inactive children (the object itself may just have been switched off).</summary>
         static IEnumerable<GameObject> Subtree(GameObject go, bool activeOnly)
         {
-            if (activeOnly && !go.activeSelf) yield break;
             yield return go;
             foreach (var child in go.transform.children.ToArray())
-                foreach (var g in Subtree(child.gameObject, activeOnly)) yield return g;
+                if (!activeOnly || child.gameObject.activeSelf)
+                    foreach (var g in Subtree(child.gameObject, activeOnly)) yield return g;
         }
 
         internal static void ActiveChanged(GameObject go, bool wasActive)

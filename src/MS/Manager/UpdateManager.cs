@@ -65,7 +65,13 @@ namespace MS.Manager
 
                 if (managedUpdateBehaviours_Update[i].timeElapsedSinceLastUpdate >= managedUpdateBehaviours_Update[i].updateTime)
                 {
+                    var behaviour = managedUpdateBehaviours_Update[i];
                     managedUpdateBehaviours_Update[i].ManagedUpdate();
+
+                    // A behaviour that left the list during its update shifted the rest down: the
+                    // next one now sits at i, so step back to not skip it.
+                    if (i >= managedUpdateBehaviours_Update.Count || managedUpdateBehaviours_Update[i] != behaviour)
+                        i--;
                 }
             }
         }

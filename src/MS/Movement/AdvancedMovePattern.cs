@@ -193,11 +193,13 @@ namespace MS.Movement
 					{
 						this.pingPongMovingForward = false;
 
-						// With a single point both directions fail, and this recursion never
-						// stops.
-						this.NextMovePoint();
+						// With a single point both directions fail, so it stays on that point.
+						if ( this.movePoints.Length > 1 )
+						{
+							this.NextMovePoint();
 
-						return;
+							return;
+						}
 					}
 				}
 				else
@@ -210,9 +212,12 @@ namespace MS.Movement
 					{
 						this.pingPongMovingForward = true;
 
-						this.NextMovePoint();
+						if ( this.movePoints.Length > 1 )
+						{
+							this.NextMovePoint();
 
-						return;
+							return;
+						}
 					}
 				}
 			}

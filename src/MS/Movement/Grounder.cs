@@ -30,11 +30,10 @@ namespace MS.Movement
             {
                 IsGrounded = true;
 
-                // This hit point is overwritten on the next line, so the height comes from the
-                // current position plus the offset, not from the hit.
+                // The height comes from the hit point plus the offset.
                 var targetPosition = groundCheck.Hit.point;
 
-                targetPosition = transform.position + transform.up * verticalOffset;
+                targetPosition = targetPosition + transform.up * verticalOffset;
                 // x and z are restored from the transform so that only the height changes.
                 targetPosition.x = transform.position.x;
                 targetPosition.z = transform.position.z;

@@ -34,6 +34,13 @@ namespace MS.Utility
 		}
 
 		// -----------------------------------------------------------------------
+		private void Awake()
+		{
+			// OnValidate runs only in the editor; a Raycaster added at runtime needs the same flags.
+			this.OnValidate();
+		}
+
+		// -----------------------------------------------------------------------
 		private void OnDrawGizmos()
 		{
 			// Green when the last cast hit something, red otherwise.

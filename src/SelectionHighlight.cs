@@ -104,19 +104,17 @@ public class SelectionHighlight : MonoBehaviour, IPointerClickHandler
             {
                 selectionOutline.enabled = toggle;
                 selectionOutline.effectColor = outlineHighlightColor;
-                // Changes a copy of effectDistance that is never written back, so the outline size
-                // stays the same.
-                Vector2 distance = selectionOutline.effectDistance;
+                // Grows from the size seen at Awake, so repeated calls do not keep growing it.
+                Vector2 distance = originalOutlineSize;
                 distance.x += outlinehighlightSizeIncrease;
                 distance.y += outlinehighlightSizeIncrease;
+                selectionOutline.effectDistance = distance;
             }
             else
             {
                 selectionOutline.enabled = toggle;
                 selectionOutline.effectColor = outlineOriginalColor;
-                Vector2 distance = selectionOutline.effectDistance;
-                distance.x -= outlinehighlightSizeIncrease;
-                distance.y -= outlinehighlightSizeIncrease;
+                selectionOutline.effectDistance = originalOutlineSize;
             }
         }
 

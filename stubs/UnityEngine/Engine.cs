@@ -107,12 +107,12 @@ namespace UnityEngine
         {
             bool now = go.activeInHierarchy;
             if (now == wasActive) return;
-            foreach (var g in Subtree(go, true).ToArray())
-                foreach (var c in g.components.ToArray())
-                {
-                    if (now) Wake(c);
-                    else Disable(c);
-                }
+            // Components added while this runs are woken by AddComponent itself.
+            foreach (var c in Subtree(go, true).SelectMany(g => g.components).ToArray())
+            {
+                if (now) Wake(c);
+                else Disable(c);
+            }
         }
 
         static void Disable(Component c)
@@ -253,6 +253,7 @@ namespace UnityEngine
             SceneManager.ResetScenes();
             Physics.Reset();
             Time.Reset();
+            AudioListener.volume = 1f;
             QuitRequested = false;
             SceneBuilder = null;
             afterFrame = null;

@@ -46,4 +46,35 @@ static class SceneKit
         box.isTrigger = trigger;
         return box;
     }
+
+    /// <summary>An effect bundle as the loader fills one: every part there, every list empty.</summary>
+    public static MS.Utility.FxPlayer Fx() => new GameObject("fx").AddComponent<FxHost>().fx;
+    public class FxHost : MonoBehaviour { public MS.Utility.FxPlayer fx = null; }
+
+    /// <summary>What the run wrote to stdout: Debug lines, sounds played, URLs opened, the stand-in servers' lines.</summary>
+    public static string Heard(System.Action run)
+    {
+        var console = System.Console.Out;
+        var heard = new System.IO.StringWriter();
+        System.Console.SetOut(System.IO.TextWriter.Synchronized(heard));
+        try { run(); }
+        finally { System.Console.SetOut(console); }
+        return heard.ToString();
+    }
+
+    /// <summary>The stand-in servers on a free loopback port (HTTP on it, the broker on the next), started once for the run.</summary>
+    public static StandIn.StandInServers Servers => servers.Value;
+    static readonly System.Lazy<StandIn.StandInServers> servers = new System.Lazy<StandIn.StandInServers>(() =>
+    {
+        string cert = System.IO.Path.Combine(System.IO.Directory.CreateTempSubdirectory("servers").FullName, "broker.crt");
+        for (int tries = 0; ; tries++)
+        {
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            try { return StandIn.StandInServers.Start(port, cert); }
+            catch (System.Exception) when (tries < 20) { }
+        }
+    });
 }

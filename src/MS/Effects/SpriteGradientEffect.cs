@@ -46,6 +46,8 @@ namespace MS.Effects
 
         private void Awake()
         {
+            // OnValidate runs only in the editor; an effect added at runtime needs the same flags.
+            OnValidate();
             SpriteRenderer = GetComponent<SpriteRenderer>();
 
             initialSpriteColor = SpriteRenderer.color;

@@ -48,9 +48,10 @@ namespace MS.Tooltip
                 tooltipPopup.transform.position = e.popupPoint.transform.position;
             }
 
-            else
+            else if (!showAtMouse)
             {
-                // Without a popup point the popup returns to its parent's origin.
+                // Without a popup point the popup returns to its parent's origin, unless it
+                // follows the mouse: the show event comes every update and would undo that.
                 tooltipPopup.transform.localPosition = Vector3.zero;
             }
         }

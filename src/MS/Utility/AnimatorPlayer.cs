@@ -45,7 +45,7 @@ namespace MS.Utility
             yield return waitForSeconds;
             for (int i = 0; i < animatorStates.Length; i++)
             {
-                animatorStates[i].PlayDelayed(waitForSeconds);
+                AnimatorPlayerManager.Instance.StartCoroutine(animatorStates[i].PlayDelayed(waitForSeconds));
             }
 
         }

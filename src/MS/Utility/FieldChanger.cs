@@ -204,9 +204,9 @@ namespace MS.Utility
 					// value is exact.
 					lerp += Time.deltaTime / this.duration;
 
-					// The float result is boxed as a float; SetValue into an int field depends on
-					// reflection accepting that conversion.
-					this.behaviour.GetType().GetField( this.field ).SetValue( this.behaviour, Mathf.Lerp( initialValue, this.intValue, lerp ) );
+					// The float result is rounded to an int, since reflection does not convert a
+					// boxed float for an int field.
+					this.behaviour.GetType().GetField( this.field ).SetValue( this.behaviour, Mathf.RoundToInt( Mathf.Lerp( initialValue, this.intValue, lerp ) ) );
 
 					yield return null;
 				}

@@ -30,8 +30,8 @@ namespace MS.Utility
         /// </summary>
         public void Prompt(Action onConfirm = null, Action onCancel = null)
         {
-            // Strings resolve synchronously for the current locale, and the sprite is only loaded
-            // when showImage is set.
+            // Strings resolve synchronously for the current locale; the sprite and the cancel
+            // label (which shows the cancel button) are only used when their show flag is set.
             PromptPopup.Instance.ShowMessage(message.GetLocalizedString(), showImage ? imageSprite.LoadAsset() : null,() =>
             {
                 onConfirm?.Invoke();
@@ -42,7 +42,7 @@ namespace MS.Utility
             },
             audioClip,
             confirmButtonLabel.GetLocalizedString(),
-            cancelButtonLabel.GetLocalizedString());
+            showCancelButton ? cancelButtonLabel.GetLocalizedString() : string.Empty);
         }
     }
 

@@ -55,7 +55,9 @@ public class CharacterSelectionPanel : SingletonBehaviourUI<CharacterSelectionPa
     {
         base.Awake();
 
-        // Built once in Awake; later rebuilds come from the sort and filter dropdowns.
+        // Built once in Awake from a fresh fetch; later rebuilds come from the sort and filter
+        // dropdowns.
+        Characters.Clear();
         UpdateUi();
     }
 
@@ -72,11 +74,6 @@ public class CharacterSelectionPanel : SingletonBehaviourUI<CharacterSelectionPa
         enterDungeonButton.onClick.AddListener(enterDungeonButton_OnClick);
 
         backButton.onClick.AddListener(backButton_OnClick);
-
-        // Reset on every enable so the wait in UpdateUiRoutine blocks until the hand loads again,
-        // rather than passing on a flag left from an earlier visit.
-        GameData.instance.loadingStatus.isPlayerInitialHandLoadingComplete = false;
-        GameData.instance.loadingStatus.isPlayerInitialHandLoadedSuccessfully = false;
     }
 
     private void backButton_OnClick()
@@ -182,6 +179,7 @@ public class CharacterSelectionPanel : SingletonBehaviourUI<CharacterSelectionPa
         }
 
         ClearUi();
+        ClearDeckContent();
         StartCoroutine(UpdateUiRoutine());
     }
 
@@ -248,9 +246,14 @@ public class CharacterSelectionPanel : SingletonBehaviourUI<CharacterSelectionPa
     IEnumerator UpdateUiRoutine()
     {
         isUpdating = true;
-        // With a linked wallet the owned characters are fetched; otherwise one fixed id is loaded
-        // as a demo character.
-        if (string.IsNullOrEmpty(GameData.instance.userProfile.roninWalletAddress) == false)
+        // A rebuild shows the characters already fetched, in the list's (sorted) order. Else, with a
+        // linked wallet the owned characters are fetched; otherwise one fixed id is loaded as a demo
+        // character.
+        if (Characters.Count > 0)
+        {
+            Characters.ForEach(instantiateCharacterSelection);
+        }
+        else if (string.IsNullOrEmpty(GameData.instance.userProfile.roninWalletAddress) == false)
         {
             CharacterSelectionManager.Instance?.fetchOwnedAxies(instantiateCharacterSelection);
         }

@@ -63,6 +63,8 @@ public class GameplayPanel : SingletonBehaviourUI<GameplayPanel>
     protected override void Awake()
     {
         base.Awake();
+        // Set before SetupRoom, which Start would follow and undo.
+        ShowRunAwayChevron();
     }
 
     bool isRunAwayChevron;
@@ -140,7 +142,6 @@ public class GameplayPanel : SingletonBehaviourUI<GameplayPanel>
 
     void Start()
     {
-        ShowRunAwayChevron();
         LeaveButton.gameObject.SetActive(false);
     }
 
@@ -197,6 +198,7 @@ public class GameplayPanel : SingletonBehaviourUI<GameplayPanel>
         SingletonBehaviourUI<MonsterRoomPanel>.Hide();
         SingletonBehaviourUI<TrapRoomPanel>.Hide();
         SingletonBehaviourUI<TreasureRoomPanel>.Hide();
+        SingletonBehaviourUI<QuestRoomPanel>.Hide();
         isMonsterLootCollected = false;
 
         SubmitButton.gameObject.SetActive(true);
@@ -251,20 +253,8 @@ public class GameplayPanel : SingletonBehaviourUI<GameplayPanel>
     {
         setupCommonRoom();
         clickToRollMessageObject.SetActive(false);
-        // Three independent loot picks from the same selection are merged into one reward.
-        LootSelection lootSelection = new LootSelection(room, MainMenuManager._instance.lootTable,
-            MainMenuManager._instance.lootMatrix, new System.Random());
-
-        Loot loot1 = lootSelection.selectLoot(room.lootOverride);
-        Loot loot2 = lootSelection.selectLoot(room.lootOverride);
-        Loot loot3 = lootSelection.selectLoot(room.lootOverride);
-
-        Loot result = new Loot();
-        result.combineLoot(loot1);
-        result.combineLoot(loot2);
-        result.combineLoot(loot3);
-
-        SingletonBehaviourUI<TreasureRoomPanel>.Show().PrepareLoot(result);
+        // The three merged loot picks drawn when the room was set up (MainMenuManager.setupTreasureRoom).
+        SingletonBehaviourUI<TreasureRoomPanel>.Show().PrepareLoot(room.randomLoot);
         SubmitButton.interactable = false;
         SubmitButton.gameObject.SetActive(false);
         LeaveButton.interactable = false;
@@ -396,6 +386,8 @@ public class GameplayPanel : SingletonBehaviourUI<GameplayPanel>
     /// </summary>
     public void OnTrapRoomMoveComplete()
     {
+        SubmitButton.gameObject.SetActive(true);
+        LeaveButton.gameObject.SetActive(true);
         SubmitButton.interactable = true;
         LeaveButton.interactable = true;
         ToggleRightCheveron(true);
@@ -454,17 +446,17 @@ public class GameplayPanel : SingletonBehaviourUI<GameplayPanel>
         if (GameData.instance.rightHandEquipped != null)
             GenerateCard(GameData.instance.rightHandEquipped, RightHandEquippableHolder, false, true, true);
 
-        if (GameData.instance.bagEquipped != null)
-            GenerateCard(GameData.instance.bagEquipped, BagEquippableHolder, false, true, true);
+        if (GameData.instance.bothHandEquipped != null)
+            GenerateCard(GameData.instance.bothHandEquipped, BothHandEquippableHolder, false, true, true);
 
-        if (GameData.instance.bagEquipped != null)
-            GenerateCard(GameData.instance.bagEquipped, BagEquippableHolder, false, true, true);
+        if (GameData.instance.leftFootEquipped != null)
+            GenerateCard(GameData.instance.leftFootEquipped, LeftFootEquippableHolder, false, true, true);
 
-        if (GameData.instance.bagEquipped != null)
-            GenerateCard(GameData.instance.bagEquipped, BagEquippableHolder, false, true, true);
+        if (GameData.instance.rightFootEquipped != null)
+            GenerateCard(GameData.instance.rightFootEquipped, RightFootEquippableHolder, false, true, true);
 
-        if (GameData.instance.bagEquipped != null)
-            GenerateCard(GameData.instance.bagEquipped, BagEquippableHolder, false, true, true);
+        if (GameData.instance.bothFeetEquipped != null)
+            GenerateCard(GameData.instance.bothFeetEquipped, BothFeetEquippableHolder, false, true, true);
 
         if (GameData.instance.bagEquipped != null)
             GenerateCard(GameData.instance.bagEquipped, BagEquippableHolder, false, true, true);
@@ -576,6 +568,8 @@ public class GameplayPanel : SingletonBehaviourUI<GameplayPanel>
                     GameData.instance.monsterDiceNumber + GameData.instance.monsterCardValueTotal)
                 {
                     Debug.Log("Player Won");
+                    // Keeps Update from starting an auto win for a room already won.
+                    isAlreadyWon = true;
                     monsterCardsContent.gameObject.SetActive(false);
                     StartCoroutine(ShowEndPopupsOnWin(true));
                     
@@ -586,6 +580,7 @@ public class GameplayPanel : SingletonBehaviourUI<GameplayPanel>
                     monsterCardsContent.gameObject.SetActive(false);
                     gameplayPanelEventArgs.monster = GameData.instance.getCurrentRoom().monsterRoom.monster;
                     OnPlayerKilledByMonster?.Invoke(this, gameplayPanelEventArgs);
+                    OnPlayerLost?.Invoke(this, EventArgs.Empty);
                     MainMenuManager._instance.GameOver(3f);
 
                 }
@@ -924,21 +919,20 @@ public class GameplayPanel : SingletonBehaviourUI<GameplayPanel>
             PlayableCard playableCard = data.DroppedObject.GetComponent<PlayableCard>();
             if (modifierHolder == null || playableCard._card.card.equippableModifier == null)
                 return;
+            // A card put into an equipped bag, whatever its slot, is hidden at the end of the bag
+            // and leaves the hand, without being equipped.
+            if (modifierHolder.currentSlotType == EquippableSlotType.bag &&
+                GameData.instance.bagEquipped != null)
+            {
+                data.DroppedObject.transform.SetAsLastSibling();
+                data.DroppedObject.SetActive(false);
+                GameData.instance.playerHandCards.Remove(playableCard._card);
+                return;
+            }
             foreach (var item in playableCard._card.card.equippableModifier.equippableSlotTypes)
             {
                 if (modifierHolder.currentSlotType == item && playableCard.BattleUsesLeft > 0)
                 {
-                    // A card put into an equipped bag is hidden at the end of the bag and leaves
-                    // the hand, without being equipped.
-                    if (modifierHolder.currentSlotType == EquippableSlotType.bag &&
-                        GameData.instance.bagEquipped != null)
-                    {
-                        data.DroppedObject.transform.SetAsLastSibling();
-                        data.DroppedObject.SetActive(false);
-                        GameData.instance.playerHandCards.Remove(playableCard._card);
-                        return;
-                    }
-
 
                     // An equipped card loses its click and raycast, goes first in the slot and
                     // hides the cards behind it, the same as GenerateCard does for modifiers.

@@ -91,7 +91,6 @@ public class LeaderboardPanel : SingletonBehaviourUI<LeaderboardPanel>
                     lbd.numberOfRoomsCompleted = (int)playerStat.contiguousRooms;
                     // The response is already sorted, so the first entry gets rank 1.
                     lbd.rank = i + 1;
-                    lbd.cardsAmount = 1;
                     lbd.playerName = playerStat.player.preferredUsername;
 
                     // The colour is copied before the toggle below, because the image callback may

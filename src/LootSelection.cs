@@ -39,14 +39,14 @@ public class LootSelection
         weightedLootType = new WeightedRandomBag<string>();
     }
 
-    /// <summary>
-    /// This overload leaves random and both weighted bags null.
-    /// </summary>
     public LootSelection(TrapRoom trapRoom, LootTable lootTable, LootMatrix lootMatrix)
     {
         this.lootTable = lootTable;
         this.trapRoom = trapRoom;
         this.lootMatrix = lootMatrix;
+        this.random = new Random();
+        weightedRarity = new WeightedRandomBag<string>();
+        weightedLootType = new WeightedRandomBag<string>();
     }
 
     /// <summary>
@@ -105,8 +105,7 @@ public class LootSelection
                 }
             } else if(trapRoom != null) 
             {
-                // This branch reads treasureRoom, not trapRoom.
-                if (lootRoomType.roomType.Equals(treasureRoom.lootRoomType))
+                if (lootRoomType.roomType.Equals(trapRoom.lootRoomType))
                 {
                     selectedLootRoomType = lootRoomType;
                 }

@@ -32,8 +32,9 @@ public class LootSelectionUi : MonoBehaviour
 
         switch (LootType)
         {
+            case LootType.card:
             case LootType.none:
-                // A card is shown for LootType.none, so card must not be null here and its rarity
+                // A card is shown for card loot, so card must not be null here and its rarity
                 // must have an entry in the map, or this throws.
                 CardObject = Instantiate(cardRarityMap.Map[Card.rarity], cardPoint.position, cardPoint.rotation, cardPoint);
                 PlayerCard playerCard = PlayerCard.getInstance(card, GameData.instance.getPlayer());

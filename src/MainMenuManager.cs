@@ -628,10 +628,11 @@ public class MainMenuManager : MonoBehaviour {
                 }
             }
 
-            // In quest-room test mode the room type is overridden after loading, whatever type
-            // completeInitialization set.
+            // In quest-room test mode the room type of the first room is overridden after loading,
+            // whatever type completeInitialization set.
             if (isTestingQuestRoom) {
                 GameData.instance.loadingStatus.roomType = RoomType.Quest;
+                isTestingQuestRoom = false;
             }
 
             characterEnemySR.gameObject.SetActive(GameData.instance.loadingStatus.roomType == RoomType.Monster);
@@ -1236,12 +1237,12 @@ public class MainMenuManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// If the hand is not loaded, the player's initial-hand deck is fetched and the first deck is
-    /// used. Otherwise the deck chosen on character selection fills the hand when the hand is
-    /// empty.
+    /// If the hand is not loaded or no deck was chosen, the player's initial-hand deck is fetched
+    /// and the first deck is used. Otherwise the deck chosen on character selection fills the hand
+    /// when the hand is empty.
     /// </summary>
     private void fetchInitialHand() {
-        if (!GameData.instance.loadingStatus.isPlayerInitialHandLoadingComplete || !GameData.instance.loadingStatus.isPlayerInitialHandLoadedSuccessfully) {
+        if (!GameData.instance.loadingStatus.isPlayerInitialHandLoadingComplete || !GameData.instance.loadingStatus.isPlayerInitialHandLoadedSuccessfully || CharacterSelectionManager.Instance.selectedDeck == null) {
             if (initialHandRequest != null) {
                 initialHandRequest.Stop(this);
                 initialHandRequest = null;
@@ -1326,7 +1327,7 @@ public class MainMenuManager : MonoBehaviour {
             RandomizeAxie();
         }
 
-        GameData.instance.setCharacter(new Character(CharacterSelectionManager.Instance.SelectedCharacter.characterName, null, new Taxonomy("1", "beast"), new List<Crystal> { new Crystal(6, "") }, null, null, null));
+        GameData.instance.setCharacter(new Character(CharacterSelectionManager.Instance.SelectedCharacter?.characterName, null, new Taxonomy("1", "beast"), new List<Crystal> { new Crystal(6, "") }, null, null, null));
         GameData.instance.loadingStatus.isCharacterImageLoadingComplete = true;
         GameData.instance.loadingStatus.isCharacterImageLoadedSuccesfully = true;
         GameData.instance.loadingStatus.isCharacterLoadingComplete = true;
@@ -1343,7 +1344,8 @@ public class MainMenuManager : MonoBehaviour {
         }
         var enemy = enemiesData[enemyId];
 
-        SkeletonAnimation characterEnemySkeletalAnim = characterEnemySR.GetComponentInChildren<SkeletonAnimation>();
+        // Found even while the enemy is hidden, as it is after a room without a monster.
+        SkeletonAnimation characterEnemySkeletalAnim = characterEnemySR.GetComponentInChildren<SkeletonAnimation>(true);
         // A fresh atlas, material and skeleton data asset is built from the enemy's raw files
         // every time a monster spawns. A random skin from the skeleton is then applied.
         SkeletonDataAsset skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();

@@ -97,16 +97,14 @@ public class MonsterController : MonoBehaviour
     {
         if (CurrentMonster != null)
         {
-            // A mini sub-type on the current decision point wins; otherwise boss is judged from
-            // the first decision point in the list.
+            // The sub-type of the current decision point picks the mini, boss or basic sound.
             if (GameData.instance.currentDecisionPoint.biomeSubType == DecisionPoint.BiomeSubType.mini)
             {
                 SFXManager.Singleton.PlayMiniSFX();
             }
             else
             {
-                if (MainMenuManager._instance.decisionPoints != null && MainMenuManager._instance.decisionPoints.Count > 0
-                    && MainMenuManager._instance.decisionPoints[0].biomeSubType == DecisionPoint.BiomeSubType.boss)
+                if (GameData.instance.currentDecisionPoint.biomeSubType == DecisionPoint.BiomeSubType.boss)
                     SFXManager.Singleton.PlayBossSFX();
                 else
                     SFXManager.Singleton.PlayBasicSFX();

@@ -159,8 +159,8 @@ public class PlayerStats : Singleton<PlayerStats>
                 print(response);
                 SanitizeAPIResponse sanitizeAPIResponse = new SanitizeAPIResponse();
                 var data = PlayerStat.fromJSON(sanitizeAPIResponse.sanitizeSingle(response));
-                // Copies the id onto the stored field, not onto the parameter, which is the object
-                // that was posted.
+                // Keeps the posted record, with the id the server gave it.
+                this.playerStat = playerStat;
                 this.playerStat.id = data.id;
             }, (string error, UnityWebRequest.Result result) =>
             {
@@ -298,11 +298,15 @@ public class PlayerStats : Singleton<PlayerStats>
     }
 
     /// <summary>
-    /// A null monster means no request and no callback.
+    /// A null monster (no monster met) means no request, and the callback gets no image.
     /// </summary>
     public void fetchKilledByImage(Monster monster, System.Action<Sprite> onSuccess)
     {
-        if (monster != null)
+        if (monster == null)
+        {
+            onSuccess.Invoke(null);
+        }
+        else
         {
             new WebRequest(
                 this,

@@ -9,6 +9,7 @@ public class TrapRoom
 {
     public List<IDValue> traps;
     public Media backgroundImage;
+    public string lootRoomType;
 
     public string toJSON()
     {

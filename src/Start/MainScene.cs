@@ -27,6 +27,7 @@ public static class MainScene
         public string[] axieAttackAnimations;
         public string axieDeathAnimation;
         public Dictionary<string, string> clips;
+        public PlayerStats.MockData playerStatsMockData;
     }
 
     static string Resource(string file)
@@ -75,8 +76,9 @@ public static class MainScene
             texture = (Texture2D)Ui.BlankSprite.texture
         }).ToArray();
         Ui.Set(manager, "questRoomMonster", questRoomMonster);
-        Ui.Set(manager, "cardRarityMap", Prefabs.RarityMap("Prefabs/UI/Items/Card-Frame-"));
+        Ui.Set(manager, "cardRarityMap", RunPrefabs.MonsterCards());
 
+        Ui.Set(new GameObject("PlayerStats").AddComponent<PlayerStats>(), "mockData", data.playerStatsMockData);
         new GameObject("GameData").AddComponent<GameData>().lootTable = data.lootTable;
 
         SFXManager sfx = new GameObject("SFXManager").AddComponent<SFXManager>();

@@ -22,6 +22,9 @@ public static class Prefabs
         LoadingPanel();
         PromptPopup();
         DeckManagerPrefabs.Register();
+        SelectionPrefabs.Register();
+        MenuPrefabs.Register();
+        RunPrefabs.Register();
     }
 
     /// <summary>A panel prefab at Prefabs/UI/Panels/&lt;class&gt;, which SingletonBehaviourUI.Show loads.</summary>
@@ -58,6 +61,7 @@ public static class Prefabs
         MainMenuPanel panel = Panel<MainMenuPanel>();
         Ui.Handlers(panel, panel, "OnClickEnterDungeon", "OnClickEnterCharacterSelection", "OnClickOpenDeckManager", "OnClickGoQuesting",
             "OnClickCreateQuest", "OnClickEnterLeaderboard", "OnClickStartQuest", "OnClickStartWithQuestRoom", "Logout");
+        Ui.Handlers(panel, panel.gameObject.AddComponent<SoundMute>(), "MuteSound");
     }
 
     /// <summary>MessagePanel reads its Text from child 0.</summary>

@@ -1,0 +1,103 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Choosing the character and the deck for a run on the character selection screen.</summary>
+public class CharacterSelectionTests
+{
+    const string Panel = "CharacterSelectionPanel(Clone)/";
+    const string Tile = Panel + "Characters/CharacterSelectionUiElement(Clone)";
+
+    /// <summary>The seed player whose profile has a wallet owning characters 1001 and 1002, signed in as on a next launch.</summary>
+    internal static GameSession DemoPlayer()
+    {
+        GameSession game = new GameSession();
+        PlayerPrefs.SetString("subject", "demo-subject");
+        game.Relaunch();
+        return game;
+    }
+
+    /// <summary>Stores an entry on the game server, as its editors would; returns its id.</summary>
+    internal static string Post(string collection, string data)
+    {
+        using HttpClient http = new HttpClient();
+        HttpResponseMessage response = http.PostAsync(Environment.GetEnvironmentVariable("GAME_API_URL") + "/" + collection,
+            new StringContent("{\"data\":" + data + "}", Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
+        return (string)JObject.Parse(response.Content.ReadAsStringAsync().Result)["data"]["id"];
+    }
+
+    [Fact]
+    public void TheOwnedCharacterAndAChosenDeckStartTheRun()
+    {
+        using GameSession game = DemoPlayer();
+        Post("decks", "{\"name\":\"Potion run\",\"selected\":false,\"player\":1,\"playerCards\":[5,3]}");
+        game.Do("click OnClickEnterDungeon");
+        string screen = game.Look();
+        Assert.Contains(Tile + " [Image, Button] 1001", screen);
+        Assert.Contains(Tile + "#2 [Image, Button] 1002", screen);
+        Assert.Contains(Panel + "Decks/DeckTile(Clone)#2 [Image, Button] Potion run", screen);
+        Assert.DoesNotContain(Panel + "Enter ", screen);
+        Assert.All(UnityEngine.Object.FindObjectsOfType<MS.CharacterUiElement>(), tile => Assert.NotSame(Ui.BlankSprite, tile.characterSprite.sprite));
+
+        game.Do("click " + Tile + "#2");
+        Assert.Contains(Panel + "Details/Name [Text] 1002", game.Look());
+        game.Do("click " + Panel + "Details/Confirm");
+        game.Do("click " + Panel + "Decks/DeckTile(Clone)#2");
+        screen = game.Look();
+        Assert.DoesNotContain(Panel + "Details", screen);
+        Assert.Contains(Panel + "Decks/DeckTile(Clone)#2/Selected [Image]", screen);
+
+        game.Do("click " + Panel + "Enter");
+        screen = game.Look();
+        Assert.DoesNotContain(Panel, screen);
+        Assert.Contains("GameplayPanel(Clone)", screen);
+        Assert.Equal("1002", GameData.instance.getCharacter().id);
+        Assert.Equal(new[] { "8", "2" }, GameData.instance.playerHandCards.Select(c => c.card.id));
+    }
+
+    [Fact]
+    public void TheSortDropdownOrdersTheTilesByNameAndByLevel()
+    {
+        using GameSession game = DemoPlayer();
+        game.Do("click OnClickEnterDungeon");
+        var characters = PlayerStats.Instance.Characters;
+        characters[0].characterName = "Zed";
+        characters[0].characterLevel = 1;
+        characters[1].characterName = "Ann";
+        characters[1].characterLevel = 7;
+
+        game.Do("select " + Panel + "Sort 1");
+        string screen = game.Look();
+        Assert.Contains(Tile + " [Image, Button] Ann", screen);
+        Assert.Contains(Tile + "#2 [Image, Button] Zed", screen);
+        Assert.Single(screen.Split('\n'), line => line.Contains("DeckTile(Clone)"));
+
+        game.Do("select " + Panel + "Sort 2");
+        screen = game.Look();
+        Assert.Contains(Tile + " [Image, Button] Zed", screen);
+        Assert.Contains(Tile + "#2/Stats/CharacterLvl [Text] Lvl. 7", screen);
+    }
+
+    [Fact]
+    public void WithoutAWalletTheDefaultCharacterIsListedOnEveryVisit()
+    {
+        using GameSession game = new GameSession();
+        game.Do("click LoginPanel(Clone)/Login");
+        for (int visit = 0; visit < 2; visit++)
+        {
+            game.Do("click OnClickEnterDungeon");
+            string screen = game.Look();
+            Assert.Single(screen.Split('\n'), line => line.Contains("CharacterSelectionUiElement(Clone) [Image, Button]"));
+            Assert.Contains(Tile + " [Image, Button] 10260885", screen);
+            Assert.Contains(Panel + "Decks/DeckTile(Clone) [Image, Button] initial hand", screen);
+            game.Do("click " + Panel + "OpenDeckManager");
+            Assert.Contains("DeckManagerPanel(Clone)", game.Look());
+            game.Do("click " + Panel + "MainMenu");
+        }
+        Assert.Contains("MainMenuPanel(Clone)/OnClickEnterDungeon", game.Look());
+    }
+}

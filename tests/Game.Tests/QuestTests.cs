@@ -1,0 +1,153 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Xunit;
+
+/// <summary>Going questing and playing a quest; the quick starts from the main menu.</summary>
+public class QuestTests
+{
+    const string Quests = "GoQuestingPanel(Clone)/";
+    const string Selection = "CharacterSelectionPanel(Clone)/";
+    const string Popup = "MessagePopup/Popup/Container/";
+    const string Choose = Popup + "ButtonsPoint/Buttons/";
+
+    /// <summary>A quest of treasure rooms: a fork whose branches, "Gilded Hall" and (left) "Dark Ledge", end it; returns its id.</summary>
+    static string PostTwoDoors()
+    {
+        string end = "\"biome\":\"cave\",\"biomeSubType\":\"treasure\",\"questDecision\":true,\"event\":4,\"resolutionFlavorText\":\"The quest is done.\",\"adjacentDecisions\":[";
+        string right = CharacterSelectionTests.Post("decision-points", "{\"name\":\"Gilded Hall\",\"flavorText\":\"Gold everywhere.\",\"hintFlavorText\":\"Gold glints ahead.\"," + end + "]}");
+        string left = CharacterSelectionTests.Post("decision-points", "{\"name\":\"Dark Ledge\",\"flavorText\":\"A narrow ledge.\",\"hintFlavorText\":\"A ledge runs left.\"," + end + "]}");
+        string fork = CharacterSelectionTests.Post("decision-points", "{\"name\":\"Fork\",\"flavorText\":\"Two doors.\",\"hintFlavorText\":\"Choose.\"," +
+            end.Replace("The quest is done.", "The hall is bare now.") + right + "," + left + "]}");
+        return CharacterSelectionTests.Post("quests", "{\"name\":\"Two Doors\",\"active\":true,\"likesAmount\":3,\"downloadsAmount\":5,\"start\":" + fork + "}");
+    }
+
+    /// <summary>Enters the room shown by its flavor popup, skips its loot, acknowledges its resolution, then shows the hints.</summary>
+    static string PlayTreasureRoom(GameSession game, string name)
+    {
+        Assert.Contains(Popup + "MessagePopupContent(Clone)/Title [Text] " + name, game.Look());
+        game.Do("click " + Choose + "Submit");
+        game.Do("click SkipLoot");
+        game.Do("click " + Choose + "Submit");
+        return game.Look();
+    }
+
+    [Fact]
+    public void AChosenQuestIsPlayedFromItsStartThroughTheLeftBranchToTheWinPanel()
+    {
+        using GameSession game = CharacterSelectionTests.DemoPlayer();
+        PostTwoDoors();
+        game.Do("click OnClickGoQuesting");
+        string screen = game.Look();
+        foreach (string list in new[] { "Popular/", "RecommendedForYou/" })
+        {
+            Assert.Contains(Quests + list + "GoQuestingQuestTile(Clone) [Image, Button] The Drowned King", screen);
+            Assert.Contains(Quests + list + "GoQuestingQuestTile(Clone)/Stats/Likes [Text] 42", screen);
+            Assert.Contains(Quests + list + "GoQuestingQuestTile(Clone)#2/Stats/Downloads [Text] 30", screen);
+            Assert.Contains(Quests + list + "GoQuestingQuestTile(Clone)#3 [Image, Button] Two Doors", screen);
+        }
+        Assert.DoesNotContain("The Unfinished Crypt", screen);
+
+        game.Do("click " + Quests + "Popular/GoQuestingQuestTile(Clone)");
+        game.Do("click " + Selection + "Back");
+        game.Do("click " + Quests + "RecommendedForYou/GoQuestingQuestTile(Clone)#3");
+        Assert.DoesNotContain(Selection + "MainMenu", game.Look());
+        game.Do("click " + Selection + "Characters/CharacterSelectionUiElement(Clone)");
+        game.Do("click " + Selection + "Decks/DeckTile(Clone)");
+        game.Do("click " + Selection + "Enter");
+
+        screen = PlayTreasureRoom(game, "Fork");
+        Assert.Contains(Popup + "MessagePopupContent(Clone)#2/Message [Text] A ledge runs left.", screen);
+        Assert.Contains(Choose + "Submit [Image, Button] Gilded Hall", screen);
+        Assert.Contains(Choose + "Leave [Image, Button] Dark Ledge", screen);
+        game.Do("click " + Choose + "Leave");
+        game.Do("click GameplayPanel(Clone)/RightChevron");
+
+        PlayTreasureRoom(game, "Dark Ledge");
+        game.Do("click " + Choose + "Submit");
+        game.Do("click GameplayPanel(Clone)/RightChevron");
+        Assert.Contains("MessagePanel(Clone)/Message [Text] You have left dungeon", game.Look());
+        game.Do("wait 4");
+        Assert.Contains("WinPanel(Clone)/ToMainMenu", game.Look());
+        Assert.True(SpinWait.SpinUntil(() => game.Servers.Messages.Any(m => m.Address == "left-dungeon-events"), 5000));
+    }
+
+    [Fact]
+    public void TheQuickStartsPlayTheSetQuestAndTheQuestRoom()
+    {
+        using GameSession game = new GameSession();
+        game.Do("click LoginPanel(Clone)/Login");
+        MainMenuManager._instance.questIdToStart = PostTwoDoors();
+        game.Do("click OnClickStartQuest");
+        Assert.Contains(Popup + "MessagePopupContent(Clone)/Title [Text] Fork", game.Look());
+        Assert.Equal(new[] { "5", "12", "2", "2" }, GameData.instance.playerHandCards.Select(c => c.card.id));
+
+        game.Relaunch();
+        game.Do("click OnClickStartWithQuestRoom");
+        string screen = game.Look();
+        Assert.Contains("QuestRoomPanel(Clone)", screen);
+        Assert.Contains(Popup + "MessagePopupContent(Clone)/Title [Text] Whispering Shrine", screen);
+    }
+
+    [Fact]
+    public void WithoutADirectionTheFirstAdjacentDecisionIsNext()
+    {
+        using GameSession game = CharacterSelectionTests.DemoPlayer();
+        MainMenuManager._instance.questIdToStart = PostTwoDoors();
+        game.Do("click OnClickStartQuest");
+        PlayTreasureRoom(game, "Fork");
+        game.Do("click " + Choose + "Submit");
+        game.Do("click GameplayPanel(Clone)/RightChevron");
+        Assert.Contains(Popup + "MessagePopupContent(Clone)/Title [Text] Gilded Hall", game.Look());
+    }
+
+    [Fact]
+    public void GoQuestingWithoutChoosingATileStartsTheFirstListedQuest()
+    {
+        using GameSession game = CharacterSelectionTests.DemoPlayer();
+        game.Do("click OnClickEnterDungeon");
+        game.Do("click " + Selection + "MainMenu");
+        game.Do("click OnClickGoQuesting");
+        game.Do("click " + Quests + "OnClickGoQuesting");
+        game.Do("click " + Selection + "Characters/CharacterSelectionUiElement(Clone)");
+        game.Do("click " + Selection + "Decks/DeckTile(Clone)");
+        game.Do("click " + Selection + "Enter");
+        Assert.Contains(Popup + "MessagePopupContent(Clone)/Title [Text] Flooded Stair", game.Look());
+    }
+
+    [Fact]
+    public void TheCreateQuestButtonsClickAndSubmitReturnsToTheMainMenu()
+    {
+        using GameSession game = CharacterSelectionTests.DemoPlayer();
+        game.Do("click OnClickCreateQuest");
+        TextWriter console = Console.Out;
+        StringWriter heard = new StringWriter();
+        Console.SetOut(heard);
+        try
+        {
+            game.Do("click CreateQuestPanel(Clone)/CreateMonsterQuestComfirm");
+            game.Do("click CreateQuestPanel(Clone)/ResetQuest");
+        }
+        finally { Console.SetOut(console); }
+        Assert.Equal(2, heard.ToString().Split('\n').Count(line => line.Contains("[audio] Effects plays once buttonClick")));
+        game.Do("click CreateQuestPanel(Clone)/Submit");
+        string screen = game.Look();
+        Assert.DoesNotContain("CreateQuestPanel", screen);
+        Assert.Contains("MainMenuPanel(Clone)/OnClickCreateQuest", screen);
+    }
+
+    [Fact]
+    public void OnlyTheFirstRoomIsTheQuestRoomEvenWithoutFlavorText()
+    {
+        using GameSession game = CharacterSelectionTests.DemoPlayer();
+        PlayerStats.Instance.UpdateData();
+        PlayerStats.Instance.QuestRoom.decisionPoint.flavorText = null;
+        game.Do("click OnClickStartWithQuestRoom");
+        game.Do("click GameplayPanel(Clone)/Submit");
+        game.Do("click " + Choose + "Submit");
+        game.Do("click GameplayPanel(Clone)/RightChevron");
+        Assert.DoesNotContain("QuestRoomPanel(Clone)", game.Look());
+        Assert.NotEqual(RoomType.Quest, GameData.instance.loadingStatus.roomType);
+    }
+}

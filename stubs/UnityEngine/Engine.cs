@@ -50,7 +50,8 @@ namespace UnityEngine
             lock (requests) requests.Add(task);
         }
 
-        static int Order(Type t) => t.GetCustomAttribute<DefaultExecutionOrder>(true)?.order ?? 0;
+        static readonly Dictionary<Type, int> orders = new Dictionary<Type, int>();
+        static int Order(Type t) => orders.TryGetValue(t, out int o) ? o : orders[t] = t.GetCustomAttribute<DefaultExecutionOrder>(true)?.order ?? 0;
 
         static MethodInfo Message(Type type, string name, int args)
         {

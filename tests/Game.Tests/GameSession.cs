@@ -55,7 +55,8 @@ public sealed class GameSession : IDisposable
 
     public string Look() => Do("look");
 
-    static int FreePort()
+    /// <summary>A loopback port free together with the next one (the broker's).</summary>
+    internal static int FreePort()
     {
         for (int tries = 0; ; tries++)
         {

@@ -65,16 +65,5 @@ static class SceneKit
     /// <summary>The stand-in servers on a free loopback port (HTTP on it, the broker on the next), started once for the run.</summary>
     public static StandIn.StandInServers Servers => servers.Value;
     static readonly System.Lazy<StandIn.StandInServers> servers = new System.Lazy<StandIn.StandInServers>(() =>
-    {
-        string cert = System.IO.Path.Combine(System.IO.Directory.CreateTempSubdirectory("servers").FullName, "broker.crt");
-        for (int tries = 0; ; tries++)
-        {
-            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            try { return StandIn.StandInServers.Start(port, cert); }
-            catch (System.Exception) when (tries < 20) { }
-        }
-    });
+        StandIn.StandInServers.Start(GameSession.FreePort(), System.IO.Path.Combine(System.IO.Directory.CreateTempSubdirectory("servers").FullName, "broker.crt")));
 }

@@ -72,11 +72,6 @@ public class GoQuestingPanel : SingletonBehaviourUI<GoQuestingPanel>
 
     public void OnClickGoQuesting()
     {
-        // With no quest chosen from a tile, the first listed quest is the one to start.
-        if (string.IsNullOrWhiteSpace(MainMenuManager._instance.questIdToStart))
-        {
-            MainMenuManager._instance.questIdToStart = GameData.instance.quests[0].id;
-        }
         CharacterSelectionPanel.Show();
         GoQuestingPanel.Hide();
     }

@@ -126,6 +126,8 @@ public class LoadingStatus
         //quest
 		isQuestLoadedSuccessfully = false;
 		isQuestLoadingComplete = false;
+        // A new run starts with no monster card total from the last run's room.
+        GameData.instance.monsterCardValueTotal = 0;
     }
 	public bool isDecisionPointLoaded()
 	{

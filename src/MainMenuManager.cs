@@ -182,25 +182,13 @@ public class MainMenuManager : MonoBehaviour {
         fetchAllLootIds();
         fetchAllDecisionPoints();
         MessagePanel.Hide();
+        GameplayPanel.Hide();
         GameOverPanel.Hide();
         LoadingPanel.Show().ShowLoading();
         characterPlayerSR.GetComponentInChildren<AxieEquipmentManager>().ClearAllSlots();
         GameData.instance.ResetPlayerHand();
         isPlayerHandPrepared = false;
         StartCoroutine(waitToCompleteLoading());
-
-        // Background music is chosen from the biome of the decision point that is current when
-        // this method runs. The fetches started above complete later and may replace that decision
-        // point. A biome that is not listed leaves the current music playing.
-        if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.cave) {
-            SFXManager.Singleton.PlayCaveBGMusic();
-        } else if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.temple) {
-            SFXManager.Singleton.PlayTempleBGMusic();
-        } else if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.dungeon) {
-            SFXManager.Singleton.PlayDungeonBGMusic();
-        } else if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.crypt) {
-            SFXManager.Singleton.PlayCryptBGMusic();
-        }
     }
 
     /// <summary>
@@ -225,16 +213,6 @@ public class MainMenuManager : MonoBehaviour {
         GameData.instance.ResetPlayerHand();
         isPlayerHandPrepared = false;
         StartCoroutine(waitToCompleteLoading());
-
-        if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.cave) {
-            SFXManager.Singleton.PlayCaveBGMusic();
-        } else if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.temple) {
-            SFXManager.Singleton.PlayTempleBGMusic();
-        } else if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.dungeon) {
-            SFXManager.Singleton.PlayDungeonBGMusic();
-        } else if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.crypt) {
-            SFXManager.Singleton.PlayCryptBGMusic();
-        }
     }
 
     /// <summary>
@@ -301,10 +279,9 @@ public class MainMenuManager : MonoBehaviour {
         GameData.instance.loadingStatus.resetForNextRoom();
         string direction = GameData.instance.direction;
         // In a quest, the next decision point comes from the current point's adjacent list. "left"
-        // takes index 1, and anything else, including null, takes index 0. The list therefore
-        // needs two entries whenever the player can go left.
+        // takes index 1 when there is one, and anything else, including null, takes index 0.
         if (GameData.instance.playingQuest) {
-            fetchDecisionPoint(direction != null && direction.Equals("left") ? GameData.instance.currentDecisionPoint.adjacentDecisions[1] : GameData.instance.currentDecisionPoint.adjacentDecisions[0]);
+            fetchDecisionPoint(direction != null && direction.Equals("left") && GameData.instance.currentDecisionPoint.adjacentDecisions.Count > 1 ? GameData.instance.currentDecisionPoint.adjacentDecisions[1] : GameData.instance.currentDecisionPoint.adjacentDecisions[0]);
         } else {
             // A dungeon run goes up one level per room and draws the next room from that level's
             // row of the room table. The table needs a row for every level reached.
@@ -410,7 +387,7 @@ public class MainMenuManager : MonoBehaviour {
 
         // A POST sends the deck's postable form. Any other method sends the deck object itself. A
         // deck with no id goes to the collection endpoint, and one with an id goes to its own
-        // path.
+        // path. The saved deck's id is written back, so a posted deck is not posted again.
         if (requestMethod == RequestMethod.POST) {
             strapiSingleDeck.data = deck.toPostable(true);
         } else {
@@ -429,6 +406,7 @@ public class MainMenuManager : MonoBehaviour {
                  SanitizeAPIResponse sanitizeAPI = new SanitizeAPIResponse();
                  Deck savedDeck = Deck.fromJSON(sanitizeAPI.sanitizeSingle(response));
                  if (savedDeck != null) {
+                     deck.id = savedDeck.id;
                      replaceDeck(savedDeck);
                  }
              },
@@ -812,8 +790,9 @@ public class MainMenuManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// If several quests match, the last one wins. Its start decision point becomes current and
-    /// that point's room is fetched. A cached quest goes straight to fetching its start room.
+    /// If several quests match, the last one wins; if none does, the load fails. Its start decision
+    /// point becomes current and that point's room is fetched. A cached quest goes straight to
+    /// fetching its start room.
     /// </summary>
     private void fetchQuest(string id) {
         if (!GameData.instance.loadingStatus.isQuestLoadingComplete || !GameData.instance.loadingStatus.isQuestLoadedSuccessfully) {
@@ -844,8 +823,23 @@ public class MainMenuManager : MonoBehaviour {
                         print("quest is: " + quest.toJSON());
                         GameData.instance.quest = quest;
                     }
+                    // A quest that is not found fails the load, as a request error does.
+                    if (quest == null) {
+                        GameData.instance.loadingStatus.isQuestLoadedSuccessfully = false;
+                        print("no quest with id " + id);
+                        return;
+                    }
                     var dp = GameData.instance.quest.start;
                     GameData.instance.currentDecisionPoint = dp;
+                    if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.cave) {
+                        SFXManager.Singleton.PlayCaveBGMusic();
+                    } else if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.temple) {
+                        SFXManager.Singleton.PlayTempleBGMusic();
+                    } else if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.dungeon) {
+                        SFXManager.Singleton.PlayDungeonBGMusic();
+                    } else if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.crypt) {
+                        SFXManager.Singleton.PlayCryptBGMusic();
+                    }
                     GameData.instance.loadingStatus.isQuestLoadedSuccessfully = true;
                     this.fetchRoom(dp.@event.id);
                 },
@@ -981,6 +975,17 @@ public class MainMenuManager : MonoBehaviour {
                      RoomSelection roomSelection = new RoomSelection(roomTable.levels[0], roomMatrix);
                      DecisionPoint startDp = roomSelection.selectRoom();
                      GameData.instance.currentDecisionPoint = startDp;
+                     // The run's music follows the biome of the decision point it starts in. A
+                     // biome that is not listed leaves the current music playing.
+                     if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.cave) {
+                         SFXManager.Singleton.PlayCaveBGMusic();
+                     } else if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.temple) {
+                         SFXManager.Singleton.PlayTempleBGMusic();
+                     } else if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.dungeon) {
+                         SFXManager.Singleton.PlayDungeonBGMusic();
+                     } else if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.crypt) {
+                         SFXManager.Singleton.PlayCryptBGMusic();
+                     }
                      this.fetchRoom(startDp.@event.id);
                      GameData.instance.loadingStatus.isDecisionPointLoadedSuccessfully = true;
                  },
@@ -1146,6 +1151,11 @@ public class MainMenuManager : MonoBehaviour {
     /// reports created.
     /// </summary>
     public Deck createInitialHand() {
+        // A new player's cards start unloaded, whatever an earlier player's cards reported.
+        GameData.instance.loadingStatus.isGladiusLoadedSuccessfully = new BooleanPlayerCardLoadedWrapper();
+        GameData.instance.loadingStatus.isShieldLoadedSuccessfully = new BooleanPlayerCardLoadedWrapper();
+        GameData.instance.loadingStatus.isThrowingDagger1LoadedSuccessfully = new BooleanPlayerCardLoadedWrapper();
+        GameData.instance.loadingStatus.isThrowingDagger2LoadedSuccessfully = new BooleanPlayerCardLoadedWrapper();
         PlayerCard i1 = new PlayerCard(null, Card.createCard("5"), GameData.instance.getPlayer(), 2, 2);
         fetchCard("5", GameData.instance.loadingStatus.isGladiusLoadedSuccessfully, i1);
 

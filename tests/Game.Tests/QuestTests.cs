@@ -12,14 +12,14 @@ public class QuestTests
     const string Popup = "MessagePopup/Popup/Container/";
     const string Choose = Popup + "ButtonsPoint/Buttons/";
 
-    /// <summary>A quest of treasure rooms: a fork whose branches, "Gilded Hall" and (left) "Dark Ledge", end it; returns its id.</summary>
+    /// <summary>A quest of treasure rooms: a fork in the temple whose branches are "Gilded Hall", which ends it, and (left) "Dark Ledge", whose one way leads to the hall; returns its id.</summary>
     static string PostTwoDoors()
     {
         string end = "\"biome\":\"cave\",\"biomeSubType\":\"treasure\",\"questDecision\":true,\"event\":4,\"resolutionFlavorText\":\"The quest is done.\",\"adjacentDecisions\":[";
         string right = CharacterSelectionTests.Post("decision-points", "{\"name\":\"Gilded Hall\",\"flavorText\":\"Gold everywhere.\",\"hintFlavorText\":\"Gold glints ahead.\"," + end + "]}");
-        string left = CharacterSelectionTests.Post("decision-points", "{\"name\":\"Dark Ledge\",\"flavorText\":\"A narrow ledge.\",\"hintFlavorText\":\"A ledge runs left.\"," + end + "]}");
+        string left = CharacterSelectionTests.Post("decision-points", "{\"name\":\"Dark Ledge\",\"flavorText\":\"A narrow ledge.\",\"hintFlavorText\":\"A ledge runs left.\"," + end + right + "]}");
         string fork = CharacterSelectionTests.Post("decision-points", "{\"name\":\"Fork\",\"flavorText\":\"Two doors.\",\"hintFlavorText\":\"Choose.\"," +
-            end.Replace("The quest is done.", "The hall is bare now.") + right + "," + left + "]}");
+            end.Replace("The quest is done.", "The hall is bare now.").Replace("cave", "temple") + right + "," + left + "]}");
         return CharacterSelectionTests.Post("quests", "{\"name\":\"Two Doors\",\"active\":true,\"likesAmount\":3,\"downloadsAmount\":5,\"start\":" + fork + "}");
     }
 
@@ -64,7 +64,11 @@ public class QuestTests
         game.Do("click " + Choose + "Leave");
         game.Do("click GameplayPanel(Clone)/RightChevron");
 
-        PlayTreasureRoom(game, "Dark Ledge");
+        // The ledge's one way is taken by either button, though the second is labelled Leave.
+        Assert.Contains(Choose + "Leave [Image, Button] Leave", PlayTreasureRoom(game, "Dark Ledge"));
+        game.Do("click " + Choose + "Leave");
+        game.Do("click GameplayPanel(Clone)/RightChevron");
+        PlayTreasureRoom(game, "Gilded Hall");
         game.Do("click " + Choose + "Submit");
         game.Do("click GameplayPanel(Clone)/RightChevron");
         Assert.Contains("MessagePanel(Clone)/Message [Text] You have left dungeon", game.Look());
@@ -81,6 +85,7 @@ public class QuestTests
         MainMenuManager._instance.questIdToStart = PostTwoDoors();
         game.Do("click OnClickStartQuest");
         Assert.Contains(Popup + "MessagePopupContent(Clone)/Title [Text] Fork", game.Look());
+        Assert.Equal("templeBG", UnityEngine.GameObject.Find("SFXManager/Music").GetComponent<UnityEngine.AudioSource>().clip.name);
         Assert.Equal(new[] { "5", "12", "2", "2" }, GameData.instance.playerHandCards.Select(c => c.card.id));
 
         game.Relaunch();
@@ -103,17 +108,16 @@ public class QuestTests
     }
 
     [Fact]
-    public void GoQuestingWithoutChoosingATileStartsTheFirstListedQuest()
+    public void StartQuestAfterEnterDungeonFindsNoQuestAndFailsItsLoadWithoutAThrow()
     {
         using GameSession game = CharacterSelectionTests.DemoPlayer();
         game.Do("click OnClickEnterDungeon");
         game.Do("click " + Selection + "MainMenu");
-        game.Do("click OnClickGoQuesting");
-        game.Do("click " + Quests + "OnClickGoQuesting");
-        game.Do("click " + Selection + "Characters/CharacterSelectionUiElement(Clone)");
-        game.Do("click " + Selection + "Decks/DeckTile(Clone)");
-        game.Do("click " + Selection + "Enter");
-        Assert.Contains(Popup + "MessagePopupContent(Clone)/Title [Text] Flooded Stair", game.Look());
+        string heard = SceneKit.Heard(() => game.Do("click OnClickStartQuest"));
+        Assert.DoesNotContain("Exception", heard);
+        Assert.True(GameData.instance.loadingStatus.isQuestLoadingComplete);
+        Assert.False(GameData.instance.loadingStatus.isQuestLoadedSuccessfully);
+        Assert.Contains("LoadingPanel(Clone)", game.Look());
     }
 
     [Fact]

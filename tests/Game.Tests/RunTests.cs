@@ -90,6 +90,12 @@ static class Run
     public static void Start(GameSession game, string deckTile = "DeckTile(Clone)")
     {
         game.Do("click OnClickEnterDungeon");
+        Choose(game, deckTile);
+    }
+
+    /// <summary>On character selection: the first character and the deck tile given, Enter.</summary>
+    public static void Choose(GameSession game, string deckTile = "DeckTile(Clone)")
+    {
         game.Do("click CharacterSelectionPanel(Clone)/Characters/CharacterSelectionUiElement(Clone)");
         game.Do("click CharacterSelectionPanel(Clone)/Details/Confirm");
         game.Do("click CharacterSelectionPanel(Clone)/Decks/" + deckTile);
@@ -220,6 +226,30 @@ public class RunTests
         game.Do("click " + Run.Gameplay + "Submit");
         game.Do("wait 3");
         Assert.Contains("GameOverPanel(Clone)", game.Look());
+    }
+
+    [Fact]
+    public void ASecondRunAfterALossHasAFreshPanelAndMonsterTotalAndTheMusicOfItsOwnFirstRoom()
+    {
+        using GameSession game = Run.DemoPlayer();
+        string loot = Run.OnlyLootCard(1);
+        Run.Level(0, "cave", "basic", "1", Run.MonsterRoom(20, loot));
+        Run.Start(game);
+        Run.Roll(game);
+        game.Do("drag " + Run.Hand + " " + Run.Gameplay + "Equipment/righthand");
+        game.Do("click " + Run.Gameplay + "Submit");
+        game.Do("wait 3");
+
+        // From the game-over panel through the deck builder into a run that starts in the temple.
+        Run.Level(0, "temple", "basic", "6", Run.MonsterRoom(20, loot));
+        game.Do("click GameOverPanel(Clone)/ClickDeckBuilder");
+        game.Do("click DeckManagerPanel(Clone)/CloseDeckManager");
+        Run.Choose(game);
+        Assert.Equal("templeBG", GameObject.Find("SFXManager/Music").GetComponent<AudioSource>().clip.name);
+        Run.Roll(game);
+        string screen = game.Look();
+        Assert.Contains(Run.Monster + "Dice/MonsterTotal/Total [Text] <size=100><color=#B30000>21</size></color> = 1+", screen);
+        Assert.DoesNotContain(Run.Gameplay + "Equipment/righthand/", screen);
     }
 
     [Fact]

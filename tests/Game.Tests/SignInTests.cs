@@ -66,6 +66,21 @@ public class SignInTests
         Assert.DoesNotContain(Menu, game.Look());
     }
 
+    [Fact]
+    public void ASecondSignInInOneSessionPostsOnlyItsOwnStarterDeck()
+    {
+        using GameSession game = new GameSession();
+        game.Do(Login);
+        string first = PlayerStats.Instance.getPlayer().id;
+        game.Do("click " + Menu + "Logout");
+        game.Do(Login);
+        string second = PlayerStats.Instance.getPlayer().id;
+        Assert.NotEqual(first, second);
+        Assert.Single(Of(game, "decks", first));
+        JObject deck = Assert.Single(Of(game, "decks", second));
+        Assert.Equal(Of(game, "player-cards", second).Select(c => (string)c["id"]).OrderBy(id => id), deck["playerCards"].Select(c => (string)c["id"]).OrderBy(id => id));
+    }
+
     const string Popup = "MessagePopup/Popup/Container/ButtonsPoint/Buttons/Submit", RunAway = "GameplayPanel(Clone)/LeftChevron", Leave = "GameOverPanel(Clone)/Leave";
 
     /// <summary>Each step of the way back is a button on the screen shown, or a wait.</summary>

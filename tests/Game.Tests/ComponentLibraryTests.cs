@@ -249,7 +249,7 @@ public class ComponentLibraryTests
     }
 
     [Fact]
-    public void L4_PausedMoverHoldsUntilResumed()
+    public void L4_PausedMoverHoldsUntilResumedAndASwitchedWalkerTakesTheNewNetwork()
     {
         var network = Obj("network").AddComponent<WaypointNetwork>();
         network.waypoints.Add(Obj("far", new Vector3(10, 0, 0)).transform);
@@ -266,6 +266,11 @@ public class ComponentLibraryTests
         Engine.RunFrames(30);
 
         Assert.InRange(walker.transform.position.x, x + 0.9f, x + 1.1f);
+        var home = Obj("home").AddComponent<WaypointNetwork>();
+        home.waypoints.Add(Obj("start", new Vector3(-1, 0, 0)).transform);
+        walker.SetWaypointNetwork(home);
+        Engine.RunFrames(120);
+        Assert.InRange(walker.transform.position.x, -1.1f, -0.9f);
     }
 
     [Fact]

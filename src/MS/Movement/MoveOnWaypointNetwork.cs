@@ -30,9 +30,10 @@ namespace MS.Movement
 
         public void SetWaypointNetwork(WaypointNetwork waypointNetwork)
         {
-            // Stopping before restarting keeps two walks from running at once, though this only
-            // stops coroutines started on this component.
+            // Stopping this component's walk and the mover's legs before restarting keeps two
+            // walks from running at once.
             StopAllCoroutines();
+            waypointNetworkMover.Stop();
             this.waypointNetwork = waypointNetwork;
 
             StartCoroutine(MoveRoutine());

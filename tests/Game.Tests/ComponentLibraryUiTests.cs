@@ -52,10 +52,12 @@ public class ComponentLibraryUiTests
         Engine.Frame();
         Assert.False(options.gameObject.activeSelf || glow.activeSelf);
         Assert.Same(play.gameObject, events.currentSelectedGameObject);
+        manager.OpenPanel(options);
         menu.GetComponent<UiPanel>().OnPointerDown(null);
         Assert.Equal(1, menu.transform.GetSiblingIndex());
         manager.CloseFocusPanel();
-        Assert.False(menu.activeSelf || title.gameObject.activeSelf);
+        manager.CloseFocusPanel();
+        Assert.False(menu.activeSelf || options.gameObject.activeSelf || title.gameObject.activeSelf);
         manager.CloseFocusPanel();
 
         Assert.True(title.gameObject.activeSelf);

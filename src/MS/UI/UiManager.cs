@@ -29,7 +29,8 @@ namespace MS.UI
 		public void CloseFocusPanel()
 		{
 			// The last child is taken as the focused panel, because UiPanel.Focus moves panels to
-			// the end of the list. This throws when there are no children.
+			// the end of the list and UiPanel.Close moves them to the start. This throws when there
+			// are no children.
 			var focusPanel = transform.GetChild(transform.childCount - 1).GetComponent<UiPanel>();
 
 			// An inactive last child means no panel is open, so cancel opens the fallback panel if

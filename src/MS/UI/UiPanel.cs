@@ -58,6 +58,7 @@ namespace MS.UI
 			// When disableOnClose is false, the panel stays active and only the close effect
 			// plays.
 			if(disableOnClose) gameObject.SetActive(false);
+			transform.SetAsFirstSibling();
 		}
 
         public void OnPointerDown(PointerEventData eventData)

@@ -224,6 +224,13 @@ public class ComponentLibraryUiTests
         Assert.Equal(new[] { "max", "min" }, heard);
         Assert.Equal(Vector3.zero, carousel.carouselItems[2].position);
         Assert.Equal(2.5f - 50 / 60f, slider.value, 3);
+        carousel.loop = false;
+        carousel.NextItem();
+        Engine.RunFrames(10);
+        Assert.Equal(Vector3.zero, carousel.carouselItems[2].position);
+        for (int i = 0; i < 3; i++) carousel.PreviousItem();
+        Engine.RunFrames(10);
+        Assert.Equal(Vector3.zero, carousel.carouselItems[0].position);
     }
 
     [Fact]

@@ -113,12 +113,11 @@ namespace MS.UI
 			// always slides out from the centre.
 			carouselItems[oldIndex].position = showPoint.position;
 			carouselItems[oldIndex].rotation = showPoint.rotation;
-			// The incoming item is not snapped here. It moves from wherever it was parked toward
-			// the show point.
-			carouselItemsTarget[currentItemIndex] = showPoint;
-			// If the index did not change (loop off, at an end), this target overrides the show
-			// point set just above, so the shown item slides away.
 			carouselItemsTarget[oldIndex] = nextStartPoint;
+			// The incoming item is not snapped here. It moves from wherever it was parked toward
+			// the show point. Set last, so an index that did not change (loop off, at an end)
+			// keeps the shown item at the show point.
+			carouselItemsTarget[currentItemIndex] = showPoint;
 		}
 		
 		public void PreviousItem()
@@ -150,8 +149,8 @@ namespace MS.UI
 
 			carouselItems[oldIndex].position = showPoint.position;
 			carouselItems[oldIndex].rotation = showPoint.rotation;
-			carouselItemsTarget[currentItemIndex] = showPoint;
 			carouselItemsTarget[oldIndex] = previousStartPoint;
+			carouselItemsTarget[currentItemIndex] = showPoint;
 		}
 		
 		/// <summary>

@@ -232,6 +232,12 @@ public class DeckManagerPanel : SingletonBehaviourUI<DeckManagerPanel>
     private void createDeckButton_OnClick()
     {
         SFXManager.Singleton.PlayButtonClickSFX();
+        // A new deck starts empty and unnamed; the grid counts are rebuilt without a deck loaded
+        // before.
+        currentLoadedDeckName = string.Empty;
+        deckNameTmpInputField.text = string.Empty;
+        SelectedCards.Clear();
+        UpdateCardsUi();
         ToggleCardsInteraction(true);
         ClearSideContent();
 
@@ -248,8 +254,8 @@ public class DeckManagerPanel : SingletonBehaviourUI<DeckManagerPanel>
     private void SelectedToggle_OnValueChanged(bool arg0)
     {
         // Only a loaded deck can be marked selected, because the flag is stored on the entry keyed
-        // by currentLoadedDeckName.
-        if(currentLoadedDeckName.IsNullOrWhitespace())
+        // by currentLoadedDeckName; a typed name not yet saved has no entry.
+        if(currentLoadedDeckName.IsNullOrWhitespace() || !deckBuilderSaveData.savedDecks.ContainsKey(currentLoadedDeckName))
         {
             if (arg0) Singleton<PromptPopup>.Instance.ShowMessage("No deck is loaded so you there is nothing to select!", null, null, null, null, "OK", "");
             // Setting isOn back to false fires this handler again with false, which returns here.
@@ -455,9 +461,10 @@ public class DeckManagerPanel : SingletonBehaviourUI<DeckManagerPanel>
                     );
                 cardButton.GetComponent<DeckBuilderCardUi>().UpdateUi(deckCardDataList[i].playerCard, deckCardDataList[i].amount);
                 cardButton.SetActive(true);
-                // Grid cards start disabled; create, load and burn actions enable them afterwards
-                // with ToggleCardsInteraction.
-                cardButton.GetComponent<Button>().interactable = false;
+                // Grid cards take clicks only while a deck is created or loaded or cards are burnt
+                // (the back button is shown then), and, as in the tile's own count rule, while their
+                // count is at least 1.
+                cardButton.GetComponent<Button>().interactable = backSideButton.gameObject.activeSelf && deckCardDataList[i].amount >= 1;
             }
         }
     }
@@ -544,7 +551,7 @@ public class DeckManagerPanel : SingletonBehaviourUI<DeckManagerPanel>
             foreach (PlayerCard pc1 in playerCards)
             {
                 // Leaves out the representative copy itself and any copy already in the hand; the
-                // +1 below adds the representative back.
+                // representative is added back below unless it is in the hand.
                 if (pc1.card.id.Equals(pc.card.id) && !pc.id.Equals(pc1.id) && !inSelectedHand(pc1))
                 {
                     duplicates.Add(pc1);
@@ -573,7 +580,7 @@ public class DeckManagerPanel : SingletonBehaviourUI<DeckManagerPanel>
             // cleared before each pass.
             consolidated.Add(playerCards[0].id, duplicates);
 
-            DeckCardData deckCardData = new DeckCardData(playerCards[0], (duplicates.Count + 1));
+            DeckCardData deckCardData = new DeckCardData(playerCards[0], (duplicates.Count + (inSelectedHand(playerCards[0]) ? 0 : 1)));
             deckCards.Add(deckCardData);
 
             RemoveAllCardsById(playerCards[0].card.id);
@@ -733,10 +740,12 @@ public class DeckManagerPanel : SingletonBehaviourUI<DeckManagerPanel>
         string name = deckNameTmpInputField.text;
 
         // Every GameData deck with a matching name is overwritten and sent to the server, and all
-        // of them share the SelectedCards list reference.
+        // of them share the SelectedCards list reference and take the selected flag the toggle set
+        // on the local entry.
         for(int a=0; a<GameData.instance.decks.Count; a++){
             if(name.Equals( GameData.instance.decks[a].name)){
                 GameData.instance.decks[a].playerCards = SelectedCards;
+                GameData.instance.decks[a].selected = deckBuilderSaveData.savedDecks[name].selected;
                 // A deck without a server id has never been created there, so it is POSTed;
                 // otherwise it is PATCHed.
                 MainMenuManager._instance.saveDeck(GameData.instance.decks[a], string.IsNullOrEmpty(GameData.instance.decks[a].id)? RequestMethod.POST : RequestMethod.PATCH);
@@ -838,9 +847,8 @@ public class DeckManagerPanel : SingletonBehaviourUI<DeckManagerPanel>
             deckBuilderSaveData.savedDecks.Clear();
             UpdateCardsUi();
             UpdateSelectedCardsUi();
-            // Save stores the current deck under the input field name, so with a name still typed
-            // this writes the now empty deck back out.
-            Save();
+            // The cleared store is written to the save file, as deleting a deck does.
+            OdinSerializer.Save(deckBuilderSaveData, Sirenix.Serialization.DataFormat.Binary, deckDataSaveFileName, null, "Data");
         }, null, null, "Yes", "No");
     }
 

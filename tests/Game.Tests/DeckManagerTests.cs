@@ -64,17 +64,20 @@ public class DeckManagerTests
         string dagger = Tile(game, "Throwing Dagger");
         Assert.Contains(dagger + "/Badge/Amount [Text] 2", look);
 
-        // The search keeps the cards whose names hold its letters in order.
+        game.Do("click " + Panel + "CreateDeck");
+        game.Do("click " + dagger);
+
+        // The search keeps the cards whose names hold its letters in order; the count leaves out the
+        // dagger in the deck (one left: no badge), and the card found is added.
         game.Do("type " + Panel + "Search tdg");
         look = game.Look();
-        Assert.Contains("Throwing Dagger", look);
+        dagger = Tile(game, "Throwing Dagger");
+        Assert.DoesNotContain(dagger + "/Badge", look);
         Assert.DoesNotContain("Gladius", look);
         Assert.DoesNotContain("Wooden Shield", look);
+        game.Do("click " + dagger);
         game.Do("type " + Panel + "Search");
-
-        game.Do("click " + Panel + "CreateDeck");
-        game.Do("click " + Tile(game, "Throwing Dagger"));
-        game.Do("click " + Tile(game, "Throwing Dagger"));
+        Assert.Contains(" [Image, Button (disabled)] Throwing Dagger", game.Look());
         game.Do("click " + Tile(game, "Gladius"));
         Assert.Contains(Panel + "DeckCardsAmount [Text] 3/10", game.Look());
         game.Do("type " + Panel + "SelectedDeck/Name Raid");
@@ -107,6 +110,56 @@ public class DeckManagerTests
         Assert.Empty(ServerDecks(game, "Raid"));
         Assert.False(LocalDecks().ContainsKey("Raid"));
         Assert.DoesNotContain("] Raid", game.Look());
+    }
+
+    [Fact]
+    public void TheSelectedToggleMarksOnlyASavedDeckAndGoesOutWithItsSave()
+    {
+        using GameSession game = Open();
+        game.Do("click " + Panel + "CreateDeck");
+        game.Do("type " + Panel + "SelectedDeck/Name Raid");
+        game.Do("click " + Panel + "Selected");
+        string look = game.Look();
+        Assert.Contains("No deck is loaded", look);
+        Assert.Contains(Panel + "Selected [Toggle] off", look);
+        game.Do(Confirm);
+
+        game.Do("click " + Panel + "SaveDeck");
+        game.Do("click " + Panel + "Back");
+        game.Do("click " + Tile(game, "Raid", "Side"));
+        game.Do("click " + Panel + "Selected");
+        game.Do("click " + Panel + "SaveDeck");
+        game.Do(Confirm);
+        Assert.True((bool)Assert.Single(ServerDecks(game, "Raid"))["selected"]);
+        Assert.True(LocalDecks()["Raid"].selected);
+    }
+
+    [Fact]
+    public void CreateAfterALoadStartsAnEmptyDeck()
+    {
+        using GameSession game = Open();
+        game.Do("click " + Tile(game, "initial hand", "Side"));
+        game.Do("click " + Panel + "Back");
+        game.Do("click " + Panel + "CreateDeck");
+        game.Do("click " + Panel + "DeleteSavedDeck");
+        string look = game.Look();
+        Assert.Contains("Nothing to delete!", look);
+        Assert.Contains(Panel + "DeckCardsAmount [Text] 0/10", look);
+        Assert.DoesNotContain("initial hand", look);
+        Assert.Contains(Tile(game, "Throwing Dagger") + "/Badge/Amount [Text] 2", look);
+    }
+
+    [Fact]
+    public void ResetClearsTheSavedDecksAndSavesNone()
+    {
+        using GameSession game = Open();
+        game.Do("click " + Panel + "CreateDeck");
+        game.Do("type " + Panel + "SelectedDeck/Name Raid");
+        game.Do("click " + Panel + "SaveDeck");
+        game.Do("click " + Panel + "ResetAllData");
+        game.Do(Confirm);
+        Assert.Single(ServerDecks(game, "Raid"));
+        Assert.Empty(LocalDecks());
     }
 
     [Fact]

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Text;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -26,8 +25,7 @@ public class WebRequest
     }
 
     /// <summary>
-    /// data is the body: JSON for EncodeMethod.JSON, or a urlencoded form of its top-level fields
-    /// for EncodeMethod.FORM. A null data sends no body.
+    /// data is the body, sent as JSON for EncodeMethod.JSON. A null data sends no body.
     /// </summary>
     public WebRequest(MonoBehaviour owner, object data, string url, RequestMethod method, EncodeMethod encode, Action<string> onSuccess, Action<string, UnityWebRequest.Result> onError)
     {
@@ -36,14 +34,6 @@ public class WebRequest
         {
             request.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(data)));
             request.SetRequestHeader("Content-Type", "application/json");
-        }
-        else if (data != null)
-        {
-            WWWForm form = new WWWForm();
-            foreach (JProperty field in JObject.FromObject(data).Properties())
-                form.AddField(field.Name, field.Value.Type == JTokenType.String ? (string)field.Value : field.Value.ToString(Formatting.None));
-            request.uploadHandler = new UploadHandlerRaw(form.data);
-            request.SetRequestHeader("Content-Type", "application/x-www-form-urlencoded");
         }
         Begin(owner, () => onSuccess?.Invoke(request.downloadHandler.text), onError);
     }

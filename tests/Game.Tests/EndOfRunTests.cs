@@ -54,7 +54,7 @@ public class EndOfRunTests
         Assert.NotNull(PlayerStats.Instance.GameOver.KilledBy);
         Assert.Equal(PlayerStats.Instance.GameOver.KilledBy, GameOverPanel.Instance.transform.Find("KilledBy").GetComponent<UnityEngine.UI.Image>().sprite);
         Assert.False(GameData.instance.getCurrentDungeon().leftDungeon);
-        Assert.Empty(game.Servers.Messages);
+        Assert.DoesNotContain(game.Servers.Messages, m => m.Body.Contains(GameData.instance.getCurrentDungeon().id));
 
         game.Do("click GameOverPanel(Clone)/Leave");
         game.Do("wait 2");

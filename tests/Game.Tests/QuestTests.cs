@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Xunit;
 
 /// <summary>Going questing and playing a quest; the quick starts from the main menu.</summary>
@@ -74,7 +73,7 @@ public class QuestTests
         Assert.Contains("MessagePanel(Clone)/Message [Text] You have left dungeon", game.Look());
         game.Do("wait 4");
         Assert.Contains("WinPanel(Clone)/ToMainMenu", game.Look());
-        Assert.True(SpinWait.SpinUntil(() => game.Servers.Messages.Any(m => m.Address == "left-dungeon-events"), 5000));
+        Assert.Contains(GameData.instance.getCurrentDungeon().id, Run.Message(game, "left-dungeon-events"));
     }
 
     [Fact]

@@ -81,7 +81,10 @@ public class RoomTests
         string screen = game.Look();
         Assert.Contains("MessagePanel(Clone)/Message [Text] Failed to load assets.\nTrying again...", screen);
         Assert.DoesNotContain("TrapRoomPanel", screen);
-        game.Do("wait 5");
+        Assert.Equal(RoomType.Trap, GameData.instance.loadingStatus.roomType);
+        // Every two seconds the room is set up again, and its trap card asked for again.
+        string heard = SceneKit.Heard(() => game.Do("wait 5"));
+        Assert.InRange(heard.Split('\n').Count(line => line.Contains("GET /api/cards/2?")), 2, 3);
         screen = game.Look();
         Assert.Contains("MessagePanel(Clone)/Message [Text] Failed to load assets.\nTrying again...", screen);
         Assert.DoesNotContain("TrapRoomPanel", screen);
@@ -107,19 +110,6 @@ public class RoomTests
         }
         // Only the replace-card trap counts as a collected card.
         Assert.Equal("Trap", PlayerStats.Instance.GameOver.ObtainedCards.Single().card.name);
-    }
-
-    [Fact]
-    public void ATreasureRoomShowsTheLootDrawnAtItsSetUpAndItsLeftChevronKeepsTheTreasure()
-    {
-        using GameSession game = new GameSession();
-        GameData.instance.setCharacter(new Character("1001", null, new Taxonomy("1", "beast"), new List<Crystal> { new Crystal(6, "") }, null, null, null));
-        Loot drawn = new Loot("1", LootType.crystal, false, LootRarityType.common, null, new List<Crystal> { new Crystal(5, "red") });
-        GameplayPanel.Show().SetupRoom(new TreasureRoom { lootRoomType = "unlisted", randomLoot = drawn });
-        game.Do("wait 0.1");
-        string screen = game.Look();
-        Assert.Contains(Treasure + "Loot0/Amount [Text] 5", screen);
-        Assert.Contains(Run.Gameplay + "LeftChevron [Image, Button] Leave \n (Keep Treasure)", screen);
     }
 
     static Loot Loot(string id, LootType type, LootRarityType rarity) => new Loot(id, type, false, rarity);

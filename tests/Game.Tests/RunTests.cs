@@ -110,11 +110,13 @@ static class Run
         game.Do("wait 4");
     }
 
-    /// <summary>Waits (real time) for the broker to receive a message at the address.</summary>
+    /// <summary>Waits (real time) for the broker to receive at the address the message of this run's dungeon, not a late one of an earlier test's run.</summary>
     public static string Message(GameSession game, string address)
     {
-        for (int i = 0; i < 100 && !game.Servers.Messages.Any(m => m.Address == address); i++) Thread.Sleep(100);
-        return game.Servers.Messages.Single(m => m.Address == address).Body;
+        string dungeon = GameData.instance.getCurrentDungeon().id;
+        Func<StandIn.BrokerMessage, bool> ours = m => m.Address == address && m.Body.Contains(dungeon);
+        for (int i = 0; i < 100 && !game.Servers.Messages.Any(ours); i++) Thread.Sleep(100);
+        return game.Servers.Messages.Single(ours).Body;
     }
 }
 

@@ -115,8 +115,9 @@ public class SignInTests
         Api("cards/12");
         game.Do(Login);
         game.Do("wait 5");
+        Assert.Contains("MessagePanel(Clone)/Message [Text] Failed to load card.", game.Look());
         string playerId = PlayerStats.Instance.getPlayer().id;
-        Assert.NotEmpty(Of(game, "player-cards", playerId));
+        Assert.Equal(4, Of(game, "player-cards", playerId).Length);
         Assert.Empty(Of(game, "decks", playerId));
     }
 

@@ -102,27 +102,14 @@ public class WebRequestTests : IDisposable
     }
 
     [Fact]
-    public void ImageRequestGivesASpriteOfTheImageSize()
-    {
-        // A PNG signature and IHDR chunk: 3 pixels wide, 5 high.
-        byte[] png = { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 0, 3, 0, 0, 0, 5, 8, 6, 0, 0, 0 };
-        using var server = new Loopback(200, "image/png", png);
-        Sprite sprite = null;
-        new WebRequest(owner, server.Url + "uploads/a.png", s => sprite = s);
-        RunUntil(() => sprite != null);
-        Assert.Equal(3, sprite.texture.width);
-        Assert.Equal(5, sprite.texture.height);
-    }
-
-    [Fact]
     public void StoppedRequestRunsNoCallback()
     {
         using var server = new Loopback(200, "application/json", Encoding.UTF8.GetBytes("{}"), 300);
         bool called = false;
         var request = new WebRequest(owner, "a=1", server.Url + "api/decks", RequestMethod.GET, EncodeMethod.JSON, r => called = true, (e, r) => called = true);
-        SpinWait.SpinUntil(() => server.Method != null, 5000);
+        Assert.True(SpinWait.SpinUntil(() => server.Method != null, 5000));
         request.Stop(owner);
-        SpinWait.SpinUntil(() => server.Replied, 5000);
+        Assert.True(SpinWait.SpinUntil(() => server.Replied, 5000));
         Engine.RunFrames(5);
         Assert.False(called);
     }

@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         public string name;
         public AnimatorControllerParameterType type;
-        public int nameHash => Animator.StringToHash(name);
     }
 
     public class AnimationClip : Object
@@ -35,7 +34,6 @@ namespace UnityEngine
     {
         public int shortNameHash { get; internal set; }
         public float length { get; internal set; }
-        public bool IsName(string name) => shortNameHash == Animator.StringToHash(name);
     }
 
     public class Animator : Behaviour
@@ -82,7 +80,6 @@ namespace UnityEngine
             var clip = Clips.FirstOrDefault(c => StringToHash(c.name) == stateNameHash && (layer < 0 || c.layer == layer));
             playing[clip?.layer ?? Math.Max(layer, 0)] = new AnimatorStateInfo { shortNameHash = stateNameHash, length = clip?.length ?? 1f };
         }
-        public void Play(string stateName, int layer = -1) => Play(StringToHash(stateName), layer);
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => playing.TryGetValue(layerIndex, out var s) ? s : default;
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
         public Transform transform => gameObjectRef.transform;
         public override string name { get => gameObjectRef.name; set => gameObjectRef.name = value; }
         public string tag { get => gameObjectRef.tag; set => gameObjectRef.tag = value; }
-        public bool CompareTag(string tag) => gameObjectRef.CompareTag(tag);
         public T GetComponent<T>() => gameObjectRef.GetComponent<T>();
         public T[] GetComponents<T>() => gameObjectRef.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObjectRef.GetComponentInChildren<T>(includeInactive);
@@ -53,7 +52,6 @@ namespace UnityEngine
             return Coroutine.Start(this, routine);
         }
         public void StopCoroutine(Coroutine routine) => routine?.Stop();
-        public void StopCoroutine(IEnumerator routine) => coroutines.Find(c => c.Runs(routine))?.Stop();
         public void StopAllCoroutines()
         {
             foreach (var c in coroutines.ToArray()) c.Stop();

@@ -31,8 +31,6 @@ namespace UnityEngine
             return c;
         }
 
-        internal bool Runs(IEnumerator routine) => stack.ToArray()[stack.Count - 1] == routine;
-
         /// <summary>True once what the coroutine yielded lets it go on (never in the frame it yielded).</summary>
         internal bool Ready => frame < Time.frameCount && wait switch
         {
@@ -40,8 +38,6 @@ namespace UnityEngine
             WaitForSecondsRealtime _ => Time.realtimeSinceStartup >= resumeAt,
             Coroutine c => c.done,
             AsyncOperation op => op.isDone,
-            WaitForEndOfFrame _ => false,
-            WaitForFixedUpdate _ => false,
             _ => true
         };
 
@@ -91,9 +87,6 @@ namespace UnityEngine
         public WaitForSecondsRealtime(float time) { waitTime = time; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -107,13 +100,6 @@ namespace UnityEngine
         readonly Func<bool> predicate;
         public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
     }
 
     public class AsyncOperation : YieldInstruction

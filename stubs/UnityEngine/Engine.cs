@@ -204,12 +204,10 @@ namespace UnityEngine
                 Time.fixedTime += Time.fixedDeltaTime;
                 Call("FixedUpdate");
                 Physics.Step();
-                Resume(c => c.wait is WaitForFixedUpdate);
             }
             Call("Update");
             Resume(c => c.Ready);
             Call("LateUpdate");
-            Resume(c => c.wait is WaitForEndOfFrame);
             foreach (var o in destroyQueue.ToArray()) DestroyNow(o);
             destroyQueue.Clear();
             var then = afterFrame;

@@ -14,7 +14,6 @@ namespace UnityEngine
         bool activeSelfFlag = true;
         string tagName = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, null) { }
         public GameObject(string name, params Type[] components)
         {

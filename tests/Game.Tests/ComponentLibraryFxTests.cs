@@ -129,7 +129,7 @@ public class ComponentLibraryFxTests
         Assert.Equal(H("Wave"), animator.GetCurrentAnimatorStateInfo(1).shortNameHash);
         Assert.Equal(0.3f, animator.GetLayerWeight(1));
         Assert.Equal((true, true, 3, 0f), (animator.GetBool(H("Armed")), animator.GetBool(H("Jump")), animator.GetInteger(H("Combo")), animator.GetFloat(H("Speed"))));
-        animator.Play("Run");
+        animator.Play(H("Run"));
         toggle.StartCoroutine(later.PlayDelayed(new WaitForSeconds(0.25f)));
         Engine.RunFrames(25);
         Assert.Equal(H("Run"), animator.GetCurrentAnimatorStateInfo(0).shortNameHash);

@@ -25,7 +25,7 @@ public class ComponentLibraryWorldTests
     static Raycaster Ray(GameObject go, float length)
     {
         var ray = go.AddComponent<Raycaster>();
-        return Set(Set(ray, "rayLength", length), "layersToHit", (LayerMask)~0);
+        return Set(Set(ray, "rayLength", length), "layersToHit", new LayerMask { value = ~0 });
     }
 
     [Fact]

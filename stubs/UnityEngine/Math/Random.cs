@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         static System.Random rng = new System.Random();
 
-        public static void InitState(int seed) => rng = new System.Random(seed);
-
         /// <summary>An int from min up to but not including max; min when max is not above min.</summary>
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
 

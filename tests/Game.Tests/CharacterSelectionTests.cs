@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -12,29 +10,11 @@ public class CharacterSelectionTests
     const string Panel = "CharacterSelectionPanel(Clone)/";
     const string Tile = Panel + "Characters/CharacterSelectionUiElement(Clone)";
 
-    /// <summary>The seed player whose profile has a wallet owning characters 1001 and 1002, signed in as on a next launch.</summary>
-    internal static GameSession DemoPlayer()
-    {
-        GameSession game = new GameSession();
-        PlayerPrefs.SetString("subject", "demo-subject");
-        game.Relaunch();
-        return game;
-    }
-
-    /// <summary>Stores an entry on the game server, as its editors would; returns its id.</summary>
-    internal static string Post(string collection, string data)
-    {
-        using HttpClient http = new HttpClient();
-        HttpResponseMessage response = http.PostAsync(Environment.GetEnvironmentVariable("GAME_API_URL") + "/" + collection,
-            new StringContent("{\"data\":" + data + "}", Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
-        return (string)JObject.Parse(response.Content.ReadAsStringAsync().Result)["data"]["id"];
-    }
-
     [Fact]
     public void TheOwnedCharacterAndAChosenDeckStartTheRun()
     {
-        using GameSession game = DemoPlayer();
-        Post("decks", "{\"name\":\"Potion run\",\"selected\":false,\"player\":1,\"playerCards\":[5,3]}");
+        using GameSession game = Run.DemoPlayer();
+        Run.Api("POST", "decks", "{\"name\":\"Potion run\",\"selected\":false,\"player\":1,\"playerCards\":[5,3]}");
         game.Do("click OnClickEnterDungeon");
         string screen = game.Look();
         Assert.Contains(Tile + " [Image, Button] 1001", screen);
@@ -62,7 +42,7 @@ public class CharacterSelectionTests
     [Fact]
     public void TheSortDropdownOrdersTheTilesByNameAndByLevel()
     {
-        using GameSession game = DemoPlayer();
+        using GameSession game = Run.DemoPlayer();
         game.Do("click OnClickEnterDungeon");
         var characters = PlayerStats.Instance.Characters;
         characters[0].characterName = "Zed";

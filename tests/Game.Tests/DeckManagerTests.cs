@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using System.Text.RegularExpressions;
 using MS.Serialization;
 using Newtonsoft.Json.Linq;
@@ -40,12 +38,7 @@ public class DeckManagerTests
         return tile.Groups[1].Value;
     }
 
-    static void Post(string collection, object data)
-    {
-        using HttpClient http = new HttpClient();
-        string body = new JObject { ["data"] = JObject.FromObject(data) }.ToString();
-        http.PostAsync(Environment.GetEnvironmentVariable("GAME_API_URL") + "/" + collection, new StringContent(body, Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
-    }
+    static void Post(string collection, object data) => Run.Api("POST", collection, JObject.FromObject(data).ToString());
 
     static List<JObject> ServerDecks(GameSession game, string name) => game.Servers.Collection("decks").OfType<JObject>().Where(d => (string)d["name"] == name).ToList();
 

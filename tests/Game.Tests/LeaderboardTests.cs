@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
@@ -13,31 +12,12 @@ public class LeaderboardTests
 {
     const string Rows = "LeaderboardPanel(Clone)/Content/";
 
-    static GameSession DemoPlayer()
-    {
-        GameSession game = new GameSession();
-        PlayerPrefs.SetString("subject", "demo-subject");
-        game.Relaunch();
-        return game;
-    }
-
-    /// <summary>What the stand-in audio logs while the action runs.</summary>
-    static string Heard(Action action)
-    {
-        TextWriter console = Console.Out;
-        StringWriter heard = new StringWriter();
-        Console.SetOut(heard);
-        try { action(); }
-        finally { Console.SetOut(console); }
-        return string.Join("\n", heard.ToString().Split('\n').Where(line => line.StartsWith("[Log] [audio]")));
-    }
-
     [Fact]
     public void TheLeaderboardListsThePlayersByContiguousRoomsWithTheirKillers()
     {
-        using GameSession game = DemoPlayer();
-        string cato = SignInTests.Api("players", "{\"subject\":\"seed-cato\",\"preferredUsername\":\"Cato\"}");
-        SignInTests.Api("player-stats", "{\"contiguousRooms\":5,\"cardsEarned\":3,\"player\":" + cato + ",\"killedBy\":1}");
+        using GameSession game = Run.DemoPlayer();
+        string cato = Run.Api("POST", "players", "{\"subject\":\"seed-cato\",\"preferredUsername\":\"Cato\"}");
+        Run.Api("POST", "player-stats", "{\"contiguousRooms\":5,\"cardsEarned\":3,\"player\":" + cato + ",\"killedBy\":1}");
         game.Do("click MainMenuPanel(Clone)/OnClickEnterLeaderboard");
 
         string[] rows = Regex.Matches(game.Look(), "^" + Regex.Escape(Rows) + @"(LeaderboardElement\(Clone\)(?:#\d+)?)/(Rank|PlayerName|Rooms|Cards) \[Text\] ?(.*?)\r?$", RegexOptions.Multiline)
@@ -80,11 +60,11 @@ public class LeaderboardTests
     [Fact]
     public void MuteSilencesTheSoundAndIsKeptAfterARestart()
     {
-        using GameSession game = DemoPlayer();
+        using GameSession game = Run.DemoPlayer();
         game.Do("click MainMenuPanel(Clone)/MuteSound");
-        Assert.Contains("[audio] Effects plays once buttonClick (muted)", Heard(() => game.Do("click MainMenuPanel(Clone)/OnClickEnterLeaderboard")));
-        Assert.Contains("[audio] Music plays looping bgMusic (muted)", Heard(game.Relaunch));
+        Assert.Contains("[audio] Effects plays once buttonClick (muted)", SceneKit.Heard(() => game.Do("click MainMenuPanel(Clone)/OnClickEnterLeaderboard")));
+        Assert.Contains("[audio] Music plays looping bgMusic (muted)", SceneKit.Heard(game.Relaunch));
         game.Do("click MainMenuPanel(Clone)/MuteSound");
-        Assert.Contains("[audio] Music plays looping bgMusic\n", Heard(game.Relaunch) + "\n");
+        Assert.Contains("[audio] Music plays looping bgMusic\n", SceneKit.Heard(game.Relaunch));
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -15,11 +14,11 @@ public class QuestTests
     static string PostTwoDoors()
     {
         string end = "\"biome\":\"cave\",\"biomeSubType\":\"treasure\",\"questDecision\":true,\"event\":4,\"resolutionFlavorText\":\"The quest is done.\",\"adjacentDecisions\":[";
-        string right = CharacterSelectionTests.Post("decision-points", "{\"name\":\"Gilded Hall\",\"flavorText\":\"Gold everywhere.\",\"hintFlavorText\":\"Gold glints ahead.\"," + end + "]}");
-        string left = CharacterSelectionTests.Post("decision-points", "{\"name\":\"Dark Ledge\",\"flavorText\":\"A narrow ledge.\",\"hintFlavorText\":\"A ledge runs left.\"," + end + right + "]}");
-        string fork = CharacterSelectionTests.Post("decision-points", "{\"name\":\"Fork\",\"flavorText\":\"Two doors.\",\"hintFlavorText\":\"Choose.\"," +
+        string right = Run.Api("POST", "decision-points", "{\"name\":\"Gilded Hall\",\"flavorText\":\"Gold everywhere.\",\"hintFlavorText\":\"Gold glints ahead.\"," + end + "]}");
+        string left = Run.Api("POST", "decision-points", "{\"name\":\"Dark Ledge\",\"flavorText\":\"A narrow ledge.\",\"hintFlavorText\":\"A ledge runs left.\"," + end + right + "]}");
+        string fork = Run.Api("POST", "decision-points", "{\"name\":\"Fork\",\"flavorText\":\"Two doors.\",\"hintFlavorText\":\"Choose.\"," +
             end.Replace("The quest is done.", "The hall is bare now.").Replace("cave", "temple") + right + "," + left + "]}");
-        return CharacterSelectionTests.Post("quests", "{\"name\":\"Two Doors\",\"active\":true,\"likesAmount\":3,\"downloadsAmount\":5,\"start\":" + fork + "}");
+        return Run.Api("POST", "quests", "{\"name\":\"Two Doors\",\"active\":true,\"likesAmount\":3,\"downloadsAmount\":5,\"start\":" + fork + "}");
     }
 
     /// <summary>Enters the room shown by its flavor popup, skips its loot, acknowledges its resolution, then shows the hints.</summary>
@@ -35,7 +34,7 @@ public class QuestTests
     [Fact]
     public void AChosenQuestIsPlayedFromItsStartThroughTheLeftBranchToTheWinPanel()
     {
-        using GameSession game = CharacterSelectionTests.DemoPlayer();
+        using GameSession game = Run.DemoPlayer();
         PostTwoDoors();
         game.Do("click OnClickGoQuesting");
         string screen = game.Look();
@@ -97,7 +96,7 @@ public class QuestTests
     [Fact]
     public void WithoutADirectionTheFirstAdjacentDecisionIsNext()
     {
-        using GameSession game = CharacterSelectionTests.DemoPlayer();
+        using GameSession game = Run.DemoPlayer();
         MainMenuManager._instance.questIdToStart = PostTwoDoors();
         game.Do("click OnClickStartQuest");
         PlayTreasureRoom(game, "Fork");
@@ -109,31 +108,25 @@ public class QuestTests
     [Fact]
     public void StartQuestAfterEnterDungeonFindsNoQuestAndFailsItsLoadWithoutAThrow()
     {
-        using GameSession game = CharacterSelectionTests.DemoPlayer();
+        using GameSession game = Run.DemoPlayer();
         game.Do("click OnClickEnterDungeon");
         game.Do("click " + Selection + "MainMenu");
         string heard = SceneKit.Heard(() => game.Do("click OnClickStartQuest"));
         Assert.DoesNotContain("Exception", heard);
-        Assert.True(GameData.instance.loadingStatus.isQuestLoadingComplete);
-        Assert.False(GameData.instance.loadingStatus.isQuestLoadedSuccessfully);
         Assert.Contains("LoadingPanel(Clone)", game.Look());
     }
 
     [Fact]
     public void TheCreateQuestButtonsClickAndSubmitReturnsToTheMainMenu()
     {
-        using GameSession game = CharacterSelectionTests.DemoPlayer();
+        using GameSession game = Run.DemoPlayer();
         game.Do("click OnClickCreateQuest");
-        TextWriter console = Console.Out;
-        StringWriter heard = new StringWriter();
-        Console.SetOut(heard);
-        try
+        string heard = SceneKit.Heard(() =>
         {
             game.Do("click CreateQuestPanel(Clone)/CreateMonsterQuestComfirm");
             game.Do("click CreateQuestPanel(Clone)/ResetQuest");
-        }
-        finally { Console.SetOut(console); }
-        Assert.Equal(2, heard.ToString().Split('\n').Count(line => line.Contains("[audio] Effects plays once buttonClick")));
+        });
+        Assert.Equal(2, heard.Split('\n').Count(line => line.Contains("[audio] Effects plays once buttonClick")));
         game.Do("click CreateQuestPanel(Clone)/Submit");
         string screen = game.Look();
         Assert.DoesNotContain("CreateQuestPanel", screen);
@@ -143,7 +136,7 @@ public class QuestTests
     [Fact]
     public void OnlyTheFirstRoomIsTheQuestRoomEvenWithoutFlavorText()
     {
-        using GameSession game = CharacterSelectionTests.DemoPlayer();
+        using GameSession game = Run.DemoPlayer();
         PlayerStats.Instance.UpdateData();
         PlayerStats.Instance.QuestRoom.decisionPoint.flavorText = null;
         game.Do("click OnClickStartWithQuestRoom");

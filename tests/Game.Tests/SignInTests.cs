@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -13,15 +11,6 @@ public class SignInTests
 
     static JObject[] Of(GameSession game, string collection, string playerId) =>
         game.Servers.Collection(collection).OfType<JObject>().Where(e => (string)e["player"]?["id"] == playerId).ToArray();
-
-    /// <summary>Stores an entry on the game server (or deletes one, with a null body); returns its id.</summary>
-    internal static string Api(string path, string data = null)
-    {
-        using HttpClient http = new HttpClient();
-        string url = Environment.GetEnvironmentVariable("GAME_API_URL") + "/" + path;
-        HttpResponseMessage response = (data == null ? http.DeleteAsync(url) : http.PostAsync(url, new StringContent("{\"data\":" + data + "}", Encoding.UTF8, "application/json"))).Result.EnsureSuccessStatusCode();
-        return (string)JObject.Parse(response.Content.ReadAsStringAsync().Result)["data"]?["id"];
-    }
 
     static int[] Counts(GameSession game) =>
         new[] { "user-profiles", "players", "player-cards", "decks", "player-stats" }.Select(c => game.Servers.Collection(c).Count).ToArray();
@@ -112,7 +101,7 @@ public class SignInTests
     public void TheStarterDeckIsPostedOnlyOnceAllFourCardsExist()
     {
         using GameSession game = new GameSession();
-        Api("cards/12");
+        Run.Api("DELETE", "cards/12");
         game.Do(Login);
         game.Do("wait 5");
         Assert.Contains("MessagePanel(Clone)/Message [Text] Failed to load card.", game.Look());
@@ -125,7 +114,7 @@ public class SignInTests
     public void AnExistingProfileIsNotSavedAgainAndGetsItsPlayer()
     {
         using GameSession game = new GameSession();
-        Api("user-profiles", "{\"keycloaksubject\":\"known-subject\"}");
+        Run.Api("POST", "user-profiles", "{\"keycloaksubject\":\"known-subject\"}");
         int profiles = game.Servers.Collection("user-profiles").Count;
         PlayerPrefs.SetString("subject", "known-subject");
         game.Relaunch();

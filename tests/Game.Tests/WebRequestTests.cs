@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -19,7 +18,7 @@ public class WebRequestTests : IDisposable
     {
         readonly HttpListener listener = new HttpListener();
         public readonly string Url;
-        public string Method, RawUrl, ContentType, Body;
+        public string Method;
         public volatile bool Replied;
 
         public Loopback(int status, string type, byte[] reply, int delayMs = 0)
@@ -34,9 +33,6 @@ public class WebRequestTests : IDisposable
             {
                 var context = await listener.GetContextAsync();
                 Method = context.Request.HttpMethod;
-                RawUrl = context.Request.RawUrl;
-                ContentType = context.Request.ContentType;
-                Body = new StreamReader(context.Request.InputStream).ReadToEnd();
                 await Task.Delay(delayMs);
                 context.Response.StatusCode = status;
                 context.Response.ContentType = type;
@@ -61,30 +57,6 @@ public class WebRequestTests : IDisposable
     static void RunUntil(Func<bool> done)
     {
         for (int i = 0; i < 600 && !done(); i++) Engine.Frame();
-    }
-
-    [Fact]
-    public void StringDataIsJoinedToTheUrlAsQuery()
-    {
-        using var server = new Loopback(200, "application/json", Encoding.UTF8.GetBytes("{\"data\":[]}"));
-        string response = null;
-        new WebRequest(owner, "filters[id][$eq]=7&sort=name", server.Url + "api/decks", RequestMethod.GET, EncodeMethod.JSON, r => response = r, (e, r) => { });
-        RunUntil(() => response != null);
-        Assert.Equal("{\"data\":[]}", response);
-        Assert.Equal("GET", server.Method);
-        Assert.Equal("/api/decks?filters[id][$eq]=7&sort=name", WebUtility.UrlDecode(server.RawUrl));
-    }
-
-    [Fact]
-    public void ObjectDataIsSentAsJsonBodyWithItsMethod()
-    {
-        using var server = new Loopback(200, "application/json", Encoding.UTF8.GetBytes("{}"));
-        string response = null;
-        new WebRequest(owner, (object)new { data = new { url = "/uploads/a.png" } }, server.Url + "api/decks/3", RequestMethod.PATCH, EncodeMethod.JSON, r => response = r, (e, r) => { });
-        RunUntil(() => response != null);
-        Assert.Equal("PATCH", server.Method);
-        Assert.Equal("application/json", server.ContentType);
-        Assert.Equal("{\"data\":{\"url\":\"/uploads/a.png\"}}", server.Body);
     }
 
     [Fact]

@@ -174,6 +174,7 @@ public class MainMenuManager : MonoBehaviour {
     /// </summary>
     public void StartDungeon() {
         GameData.instance.playingDungeon = true;
+        GameData.instance.playingQuest = false;
         print("in StartDungeon roomIdToStart " + roomIdToStart);
         GameData.instance.resetDungeon(true);
         // Every run starts with the same limit of 3 knockouts.
@@ -222,6 +223,7 @@ public class MainMenuManager : MonoBehaviour {
     /// </summary>
     public void StartQuestWithQuestRoom() {
         GameData.instance.playingDungeon = true;
+        GameData.instance.playingQuest = false;
         print("in StartDungeon roomIdToStart " + roomIdToStart);
         GameData.instance.resetDungeon(true);
         GameData.instance.getCurrentDungeon().knockoutLimit = 3;

@@ -255,6 +255,30 @@ public class RunTests
     }
 
     [Fact]
+    public void ADungeonRunAfterALostQuestDrawsItsNextRoomFromTheRoomTableNotTheDecisionPointsWays()
+    {
+        using GameSession game = Run.DemoPlayer();
+        string loot = Run.OnlyLootCard(1);
+        Run.Api("PUT", "decision-points/21", "{\"event\":" + Run.MonsterRoom(20, loot) + "}");
+        game.Do("click OnClickStartQuest");
+        Run.Roll(game);
+        game.Do("click " + Run.Gameplay + "Submit");
+        game.Do("wait 3");
+        game.Do("click GameOverPanel(Clone)/ClickDeckBuilder");
+        game.Do("click DeckManagerPanel(Clone)/CloseDeckManager");
+        game.Do("click CharacterSelectionPanel(Clone)/MainMenu");
+
+        Run.Level(0, "cave", "treasure", "1", Run.TreasureRoom(loot));
+        Run.Level(1, "temple", "basic", "6", Run.MonsterRoom(20, loot));
+        Run.Start(game);
+        game.Do("click " + Run.PopupSubmit);
+        game.Do("click SkipLoot");
+        game.Do("click " + Run.Gameplay + "RightChevron");
+        game.Do("wait 3");
+        Assert.Contains("MessagePopupContent(Clone)/Title [Text] Broken Nave", game.Look());
+    }
+
+    [Fact]
     public void AMonsterCardAddsItsValueToTheMonsterAndItsOpposingValueToThePlayer()
     {
         using GameSession game = new GameSession();

@@ -17,13 +17,15 @@ public class CharacterSelectionTests
         Run.Api("POST", "decks", "{\"name\":\"Potion run\",\"selected\":false,\"player\":1,\"playerCards\":[5,3]}");
         game.Do("click OnClickEnterDungeon");
         string screen = game.Look();
-        Assert.Contains(Tile + " [Image, Button] 1001", screen);
-        Assert.Contains(Tile + "#2 [Image, Button] 1002", screen);
+        // A tile is added as its character's image arrives, so the two come in either order.
+        string[] tiles = screen.Split('\n').Where(line => line.StartsWith(Tile) && line.Contains(" [Image, Button] ")).ToArray();
+        Assert.Equal(new[] { "1001", "1002" }, tiles.Select(line => line.Split("] ")[1]).OrderBy(name => name));
+        string chosen = tiles.Single(line => line.EndsWith(" 1002")).Split(' ')[0];
         Assert.Contains(Panel + "Decks/DeckTile(Clone)#2 [Image, Button] Potion run", screen);
         Assert.DoesNotContain(Panel + "Enter ", screen);
         Assert.All(UnityEngine.Object.FindObjectsOfType<MS.CharacterUiElement>(), tile => Assert.NotSame(Ui.BlankSprite, tile.characterSprite.sprite));
 
-        game.Do("click " + Tile + "#2");
+        game.Do("click " + chosen);
         Assert.Contains(Panel + "Details/Name [Text] 1002", game.Look());
         game.Do("click " + Panel + "Details/Confirm");
         game.Do("click " + Panel + "Decks/DeckTile(Clone)#2");

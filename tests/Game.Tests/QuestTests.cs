@@ -139,6 +139,7 @@ public class QuestTests
         using GameSession game = Run.DemoPlayer();
         PlayerStats.Instance.UpdateData();
         PlayerStats.Instance.QuestRoom.decisionPoint.flavorText = null;
+        GameData.instance.playingQuest = true; // as a quest played earlier in this scene leaves it
         game.Do("click OnClickStartWithQuestRoom");
         game.Do("click GameplayPanel(Clone)/Submit");
         game.Do("click " + Choose + "Submit");

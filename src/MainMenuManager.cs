@@ -792,6 +792,22 @@ public class MainMenuManager : MonoBehaviour {
     }
 
     /// <summary>
+    /// The run's music follows the biome of the decision point it starts in. A biome that is not
+    /// listed leaves the current music playing.
+    /// </summary>
+    void playStartBiomeMusic() {
+        if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.cave) {
+            SFXManager.Singleton.PlayCaveBGMusic();
+        } else if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.temple) {
+            SFXManager.Singleton.PlayTempleBGMusic();
+        } else if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.dungeon) {
+            SFXManager.Singleton.PlayDungeonBGMusic();
+        } else if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.crypt) {
+            SFXManager.Singleton.PlayCryptBGMusic();
+        }
+    }
+
+    /// <summary>
     /// If several quests match, the last one wins; if none does, the load fails. Its start decision
     /// point becomes current and that point's room is fetched. A cached quest goes straight to
     /// fetching its start room.
@@ -833,15 +849,7 @@ public class MainMenuManager : MonoBehaviour {
                     }
                     var dp = GameData.instance.quest.start;
                     GameData.instance.currentDecisionPoint = dp;
-                    if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.cave) {
-                        SFXManager.Singleton.PlayCaveBGMusic();
-                    } else if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.temple) {
-                        SFXManager.Singleton.PlayTempleBGMusic();
-                    } else if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.dungeon) {
-                        SFXManager.Singleton.PlayDungeonBGMusic();
-                    } else if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.crypt) {
-                        SFXManager.Singleton.PlayCryptBGMusic();
-                    }
+                    playStartBiomeMusic();
                     GameData.instance.loadingStatus.isQuestLoadedSuccessfully = true;
                     this.fetchRoom(dp.@event.id);
                 },
@@ -977,17 +985,7 @@ public class MainMenuManager : MonoBehaviour {
                      RoomSelection roomSelection = new RoomSelection(roomTable.levels[0], roomMatrix);
                      DecisionPoint startDp = roomSelection.selectRoom();
                      GameData.instance.currentDecisionPoint = startDp;
-                     // The run's music follows the biome of the decision point it starts in. A
-                     // biome that is not listed leaves the current music playing.
-                     if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.cave) {
-                         SFXManager.Singleton.PlayCaveBGMusic();
-                     } else if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.temple) {
-                         SFXManager.Singleton.PlayTempleBGMusic();
-                     } else if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.dungeon) {
-                         SFXManager.Singleton.PlayDungeonBGMusic();
-                     } else if (GameData.instance.currentDecisionPoint.biome == DecisionPoint.Biome.crypt) {
-                         SFXManager.Singleton.PlayCryptBGMusic();
-                     }
+                     playStartBiomeMusic();
                      this.fetchRoom(startDp.@event.id);
                      GameData.instance.loadingStatus.isDecisionPointLoadedSuccessfully = true;
                  },

@@ -32,8 +32,7 @@ public class Loot
     public Loot() { }
 
     /// <summary>
-    /// Merges only the first non-empty list of the other loot, checked in order cards, crystals,
-    /// tokens. A bundle holding cards and crystals contributes only its cards.
+    /// Merges every non-empty list of the other loot: cards, crystals and tokens.
     /// </summary>
     public void combineLoot(Loot loot) 
     {
@@ -49,7 +48,7 @@ public class Loot
                 this.cards.AddRange(loot.cards);
             }
         }
-        else if (!loot.crystals.IsNullOrEmpty()) 
+        if (!loot.crystals.IsNullOrEmpty()) 
         {
             if (this.crystals != null)
             {
@@ -61,7 +60,7 @@ public class Loot
                 this.crystals.AddRange(loot.crystals);
             }
         }
-        else if (!loot.tokens.IsNullOrEmpty()) 
+        if (!loot.tokens.IsNullOrEmpty()) 
         {
             if (this.tokens != null)
             {
@@ -77,8 +76,8 @@ public class Loot
 
     /// <summary>
     /// Picks random entries, with repeats possible, until lootLength items are chosen. Each pass
-    /// takes one item from every non-empty list, so the total can exceed lootLength; e.g. length 2
-    /// with three lists filled yields 3 items.
+    /// takes one item from every non-empty list while fewer than lootLength are chosen; e.g.
+    /// length 2 with three lists filled yields a card and crystals.
     /// </summary>
     public void TrimLoot(int lootLength) 
     {
@@ -96,13 +95,13 @@ public class Loot
                 count++;
             }
 
-            if (!crystals.IsNullOrEmpty()) 
+            if (!crystals.IsNullOrEmpty() && count < lootLength) 
             {
                 crystalsTrim.Add(crystals[Random.Range(0, crystals.Count)]);
                 count++;
             }
 
-            if (!tokens.IsNullOrEmpty())
+            if (!tokens.IsNullOrEmpty() && count < lootLength)
             {
                 tokensTrim.Add(tokens[Random.Range(0, tokens.Count)]);
                 count++;
@@ -126,8 +125,8 @@ public class Loot
     }
 
     /// <summary>
-    /// Builds a new non-exclusive bundle of random picks, keeping the id, type and rarity. Every
-    /// call to AddRandomLoot adds up to two items, so the result can hold more than amount.
+    /// Builds a new non-exclusive bundle of amount random picks, keeping the id, type and rarity.
+    /// Every call to AddRandomLoot adds one item.
     /// </summary>
     public Loot GetRandomLoots(int amount)
     {
@@ -143,21 +142,21 @@ public class Loot
             // Picks one of the three categories uniformly; the range upper bound is exclusive.
             int rnd = Random.Range(0, 3);
 
-            if (rnd == 0 && !AddRandomCard())
+            if (rnd == 0 && AddRandomCard())
             { 
                 return;
             }
-            if (rnd == 1 && !AddRandomCrystals())
+            if (rnd == 1 && AddRandomCrystals())
             {
                 return;
             }
-            if (rnd == 2 && !AddRandomTokens())
+            if (rnd == 2 && AddRandomTokens())
             {
                 return;
             }
 
-            // Reached both after a successful pick and after a pick that failed with a
-            // non-matching rnd, so a second item is added, taken from the first non-empty list.
+            // Reached only when the drawn list was empty, so the item is taken from the first
+            // non-empty list instead.
             if (!cards.IsNullOrEmpty())
             {
                 AddRandomCard();

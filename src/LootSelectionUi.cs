@@ -24,6 +24,9 @@ public class LootSelectionUi : MonoBehaviour
         Crystal = crystal;
         Token = token;
         LootType = lootType;
+        // A slot filled again drops the card it showed, unless that card was claimed.
+        if (CardObject != null && CardObject.transform.parent == cardPoint)
+            Destroy(CardObject);
 
         iconImage.gameObject.SetActive(lootType != LootType.none);
         amountText.gameObject.SetActive(lootType != LootType.none);

@@ -102,10 +102,9 @@ public class MonsterRoomPanel : SingletonBehaviourUI<MonsterRoomPanel>
     public static event EventHandler<int[]> OnPlayerDiceNumberSet;
     private void SetPlayerDiceNumber(int value)
     {
-        // Random.Range with int bounds excludes the upper bound, so the shown roll is 1 to 3 and
-        // never 4. The playerDiceNumber argument is not used for the display.
-        int maxValue = 4;
-        int calculatedDiceValue = UnityEngine.Random.Range(1, maxValue);
+        // The roll made when the room was set up (1 to 6) is the one shown, on a six-sided die.
+        int maxValue = 6;
+        int calculatedDiceValue = value;
         GameData.instance.playerDiceNumber = calculatedDiceValue;
         // Event payload is {max, rolled}, for example {4, 2}.
         int[] eventValues = new int[] {maxValue, calculatedDiceValue };
@@ -233,17 +232,18 @@ public class MonsterRoomPanel : SingletonBehaviourUI<MonsterRoomPanel>
     }
 
     /// <summary>
-    /// Starts loading loot; each shown slot increments lootIndex, and only the first three loot
-    /// items (cards, then crystals, then tokens) get a slot.
+    /// Starts loading loot; each shown slot increments lootIndex from the first slot, and only the
+    /// first three loot items (cards, then crystals, then tokens) get a slot.
     /// </summary>
     public void PrepareLoot(Loot loot)
     {
         currentLoot = loot;
-        // Only the most recent card request is tracked, so with several cards only the last one
-        // can be stopped here.
+        lootIndex = 0;
+        // Every earlier card request runs as a coroutine of this panel, so all of them are stopped
+        // here, not only the most recent one.
         if (monsterLootCardRequest != null)
         {
-            monsterLootCardRequest.Stop(this);
+            StopAllCoroutines();
         }
 
         if (loot.cards != null && loot.cards.Count > 0)
@@ -275,8 +275,8 @@ public class MonsterRoomPanel : SingletonBehaviourUI<MonsterRoomPanel>
                     (err, type) =>
                     {
                         MessagePanel.Show().ShowMessage("Failed to load loot. Trying again...");
-                        // On failure the whole loot is prepared again, reissuing every request and
-                        // walking the crystal and token lists again.
+                        // On failure the whole loot is prepared again from the first slot: the
+                        // other requests are stopped and every request is issued again.
                         PrepareLoot(loot);
                     });
             }

@@ -30,19 +30,22 @@ public class TreasureRoomPanel : SingletonBehaviourUI<TreasureRoomPanel>
     private Loot currentLoot;
 
     /// <summary>
-    /// Never reset in this class, so after three items across calls no further slots are filled.
+    /// Reset by PrepareLoot, which fills the slots from the first one.
     /// </summary>
     int lootIndex;
 
     public void PrepareLoot(Loot loot)
     {
         currentLoot = loot;
+        lootIndex = 0;
+        StopAllCoroutines();
 
         if (loot.cards != null && loot.cards.Count > 0)   
         {
             for (int i = 0; i < loot.cards.Count; i++)
             {
-                // Requests are not kept, so they cannot be stopped when loot is prepared again.
+                // Each request runs as a coroutine of this panel, so preparing the loot again
+                // stops it.
                 WebRequest cardRequest = new WebRequest(this,
                     null,
                     GameConfig.getCardByIDEndPoint(loot.cards[i].id) +
@@ -65,8 +68,8 @@ public class TreasureRoomPanel : SingletonBehaviourUI<TreasureRoomPanel>
                     (err, type) =>
                     {
                         MessagePanel.Show().ShowMessage("Failed to load loot. Trying again...");
-                        // Retrying reruns everything, including crystal and token slots, on top of
-                        // the already advanced lootIndex.
+                        // Retrying reruns everything from the first slot, including crystal and
+                        // token slots, after stopping the other requests.
                         PrepareLoot(loot);
                     });
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -136,7 +137,34 @@ public class RoomTests
     }
 
     [Fact]
-    public void CombinedLootKeepsEachDrawsCardsOrElseItsCrystalsOrElseItsTokens()
+    public void LootPreparedAgainFillsTheSlotsFromTheFirstAndACardThatFailedToLoadTakesItsSlotOnceItLoads()
+    {
+        using GameSession game = Run.DemoPlayer();
+        string lateCard = "{\"name\":\"Late Card\",\"rarity\":\"common\",\"cardImage\":{\"url\":\"" + Run.Uploads("late.png") + "\"}}", late = Run.Api("POST", "cards", lateCard);
+        Run.Api("DELETE", "cards/" + late);
+        List<Crystal> Crystals(params int[] amounts) => amounts.Select(amount => new Crystal(amount, "red")).ToList();
+        Loot loot = new Loot("1", LootType.card, false, LootRarityType.common, new List<IDValue> { new IDValue { id = "1" }, new IDValue { id = late } }, Crystals(2));
+        MonsterRoomPanel.Show().PrepareLoot(new Loot { crystals = Crystals(9, 9, 9) });
+        TreasureRoomPanel.Show().PrepareLoot(new Loot { crystals = Crystals(9, 9, 9) });
+
+        // The late card is asked for again and again; then it is there.
+        MonsterRoomPanel.Instance.PrepareLoot(loot);
+        TreasureRoomPanel.Instance.PrepareLoot(loot);
+        game.Do("wait 1");
+        Assert.Contains("MessagePanel(Clone)/Message [Text] Failed to load loot. Trying again...", game.Look());
+        Run.Api("POST", "cards", lateCard);
+        game.Do("wait 1");
+        string screen = game.Look();
+        foreach (string slots in new[] { "MonsterRoomPanel(Clone)/Loot/", "TreasureRoomPanel(Clone)/Loot/" })
+        {
+            Assert.Contains(slots + "Loot0/Amount [Text] 2", screen);
+            Assert.Equal(new[] { "Late Card", "Wooden Club" }, Regex.Matches(screen, "^" + Regex.Escape(slots) + @"Loot[12]/CardPoint/Card-Frame-common\(Clone\)(#\d+)? \[Image, Button\] (.*)$",
+                RegexOptions.Multiline).Select(match => match.Groups[2].Value.Trim()).Order());
+        }
+    }
+
+    [Fact]
+    public void CombinedLootKeepsEveryListOfEachDraw()
     {
         Loot combined = new Loot();
         combined.combineLoot(new Loot("1", LootType.card, true, LootRarityType.rare, new List<IDValue> { new IDValue { id = "7" } }, new List<Crystal> { new Crystal(2, "blue") }));
@@ -144,7 +172,7 @@ public class RoomTests
         combined.combineLoot(new Loot("3", LootType.token, false, LootRarityType.common, null, null, new List<Token> { new Token { amount = 1 } }));
         combined.combineLoot(new Loot("4", LootType.card, false, LootRarityType.common, new List<IDValue> { new IDValue { id = "1" } }));
         Assert.Equal(new[] { "7", "1" }, combined.cards.Select(card => card.id));
-        Assert.Equal(new[] { 3 }, combined.crystals.Select(crystal => crystal.amount));
+        Assert.Equal(new[] { 2, 3 }, combined.crystals.Select(crystal => crystal.amount));
         Assert.Single(combined.tokens);
     }
 }

@@ -146,6 +146,7 @@ public class RunTests
         Run.Roll(game);
         screen = game.Look();
         Assert.Contains(Run.Monster + "Dice/MonsterDie/D6/Value [Text] 5", screen);
+        Assert.Contains(Run.Monster + "Dice/PlayerDie/D6/Value [Text] " + MonsterRoomPanel.Instance.PlayerDiceRollValue, screen);
         Assert.Contains(Run.Monster + "Dice/MonsterTotal/Total [Text] <size=100><color=#B30000>6</size></color> = 1+", screen);
         Assert.Contains(Run.Gameplay + "MonsterCards/MonsterCard-common(Clone)/Name [Text] Claw", screen);
         Assert.Contains(Run.Hand + " [Image, Button] Gladius", screen);

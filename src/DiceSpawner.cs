@@ -112,6 +112,7 @@ public class DiceSpawner : MonoBehaviour
         PlayDiceAnimationButton.OnButtonClick -= PlayDiceAnimationButton_OnButtonClick;
 
         DOTweenAnimation.onComplete.RemoveListener(CompleteAnimation);
+        isSpawned = false;
     }
     /// <summary>
     /// Runs from the tween's completion. It assumes a die was spawned first; otherwise
@@ -127,8 +128,8 @@ public class DiceSpawner : MonoBehaviour
     DiceAnimation currentDiceAnimation;
 
     /// <summary>
-    /// The array is {maximum, rolled value}. Only the first call per enable is honoured, because
-    /// isSpawned is never reset.
+    /// The array is {maximum, rolled value}. Only the first call per enable is honoured: OnDisable
+    /// resets isSpawned.
     /// </summary>
     private void SpawnDiceAndPlayAnimation(int[] maxAndValue)
     {
@@ -137,6 +138,9 @@ public class DiceSpawner : MonoBehaviour
 
         isSpawned = true;
 
+        // The die of an earlier roll is put away, as the new roll may need another die.
+        if (currentDiceAnimation != null)
+            currentDiceAnimation.gameObject.SetActive(false);
         var diceGo = GetDiceByMaxDiceValue(maxAndValue[0]);
         diceGo.SetActive(true);
         currentDiceAnimation = diceGo.GetComponent<DiceAnimation>();

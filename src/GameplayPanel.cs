@@ -224,6 +224,10 @@ public class GameplayPanel : SingletonBehaviourUI<GameplayPanel>
 
         LeaveButton.interactable = false;
         SubmitButton.interactable = true;
+        // Each monster room starts its dice, monster cards and auto win afresh, as the first does.
+        isAlreadyWon = false;
+        isDiceAnimationFinished = false;
+        IsMonsterCardsDrawCompleted = false;
         // The first submit in a monster room evaluates the fight; after loot is collected the
         // label becomes "Submit".
         SubmitButton.transform.GetChild(0).GetComponent<Text>().text = "Evaluate";
@@ -247,6 +251,7 @@ public class GameplayPanel : SingletonBehaviourUI<GameplayPanel>
 
         SingletonBehaviourUI<TrapRoomPanel>.Show().PrepareTrap(GameData.instance.trapHandCards);
         leftChevronText.text = "Run Away";
+        isRunAwayChevron = true;
     }
 
     public void SetupRoom(TreasureRoom room)
@@ -704,7 +709,7 @@ public class GameplayPanel : SingletonBehaviourUI<GameplayPanel>
             yield return Singleton<MessagePopup>.Instance.ShowAndWaitForUserAction(content, "OK", "Leave");
         }
 
-        if (GameData.instance.playingQuest && decisionPoint.hintFlavorText != null)
+        if (GameData.instance.playingQuest && decisionPoint.hintFlavorText != null && decisionPoint.adjacentDecisions != null)
         {
             // One page per adjacent decision; all pages use the current decision point's hint
             // media.

@@ -149,6 +149,9 @@ public class MonsterController : MonoBehaviour
         int rndIndex = UnityEngine.Random.Range(0, animations.Length);
 
         SkeletonAnimation.state.SetAnimation(0, animations[rndIndex], loop);
+        // A return to idle still pending from an earlier animation is dropped, so a death
+        // animation is not followed by idle.
+        SkeletonAnimation.state.Complete -= AnimationEndHandler;
 
 
         if (backToIdle)

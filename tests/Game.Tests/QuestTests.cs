@@ -94,6 +94,22 @@ public class QuestTests
     }
 
     [Fact]
+    public void AnEndWithAHintButNoWaysShowsNoHintsAndEndsItsRoomSoTheNextRoomLeavesTheDungeon()
+    {
+        using GameSession game = Run.DemoPlayer();
+        string end = Run.Api("POST", "decision-points", "{\"name\":\"Dead End\",\"flavorText\":\"A wall.\",\"hintFlavorText\":\"Nothing ahead.\",\"resolutionFlavorText\":\"Done.\","
+            + "\"biome\":\"cave\",\"biomeSubType\":\"treasure\",\"questDecision\":true,\"event\":4}");
+        MainMenuManager._instance.questIdToStart = Run.Api("POST", "quests", "{\"name\":\"Dead End\",\"active\":true,\"start\":" + end + "}");
+        game.Do("click OnClickStartQuest");
+        string screen = null;
+        Assert.DoesNotContain("Exception", SceneKit.Heard(() => screen = PlayTreasureRoom(game, "Dead End")));
+        Assert.DoesNotContain("Nothing ahead.", screen);
+        Assert.DoesNotContain(Run.Gameplay + "Leave [", screen);
+        game.Do("click GameplayPanel(Clone)/RightChevron");
+        Assert.Contains("MessagePanel(Clone)/Message [Text] You have left dungeon", game.Look());
+    }
+
+    [Fact]
     public void WithoutADirectionTheFirstAdjacentDecisionIsNext()
     {
         using GameSession game = Run.DemoPlayer();

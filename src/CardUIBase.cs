@@ -99,7 +99,9 @@ public class CardUiBase : MonoBehaviour
         if (card.equippableModifier != null && card.equippableModifier.equippableSlotTypes != null && card.equippableModifier.equippableSlotTypes.Count > 0)
         {
             // Only the first slot type is shown. Slot markers are only switched on here, never
-            // off.
+            // off; the group is switched back on after a card without one.
+            if (equippableModifierComponents != null)
+                equippableModifierComponents.SetActive(true);
             EquippableSlotType slotType = card.equippableModifier.equippableSlotTypes[0];
             switch (slotType)
             {
@@ -150,6 +152,9 @@ public class CardUiBase : MonoBehaviour
             int value = card.nonEquippableModifier.value;
 
             string colorizeCls() => isMonsterCard ? "<color=red>" : "<color=blue>";
+
+            if (powerComponents != null)
+                powerComponents.SetActive(true);
 
             if (powerCountText != null)
             {

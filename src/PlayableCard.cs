@@ -150,7 +150,8 @@ public class PlayableCard : MonoBehaviour, IEndDragHandler
             _card.card.equippableModifier.equippableSlotTypes.Count > 0)
         {
             // All slot icons are cleared first because a reused widget may still show an earlier
-            // card's slot.
+            // card's slot, and the group is shown again after a card without one.
+            EquippableModifierComponents.SetActive(true);
             HeadModifier.SetActive(false);
             LeftHandModifier.SetActive(false);
             RightHandModifier.SetActive(false);
@@ -218,6 +219,8 @@ public class PlayableCard : MonoBehaviour, IEndDragHandler
             int value =  _card.card.nonEquippableModifier.value;
             int opposingValue = _card.card.nonEquippableModifier.opposingValue;
             string result = string.Empty;
+            // Shown again on a reused widget that showed a card without battle uses.
+            NonEquippableCostComponents.SetActive(true);
 
             if (Mathf.Abs(value) > 0)
             {
@@ -453,7 +456,8 @@ public class PlayableCard : MonoBehaviour, IEndDragHandler
 
     public void OnEndDrag(PointerEventData eventData)
     {
-        if (IsUsed || IsLevelAlreadyWon)
+        // A card with no battle uses left is not played, whatever IsUsed says after a re-enable.
+        if (IsUsed || IsLevelAlreadyWon || BattleUsesLeft <= 0)
         {
             return;
         }

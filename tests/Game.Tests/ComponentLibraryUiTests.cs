@@ -336,11 +336,15 @@ public class ComponentLibraryUiTests
         Assert.False(popup.Find("Image").gameObject.activeSelf);
         Assert.True(Click("Cancel"));
         Assert.False(popup.gameObject.activeSelf);
+        PromptPopup.Instance.ShowMessage("Saved");
         var heard = Heard(() => Engine.RunFrames(2));
         Assert.Equal(("Deck is full", "OK"), (Shown("Message"), Shown("Confirm/Text")));
         Assert.Same(icon, popup.Find("Image").GetComponent<Image>().sprite);
         Assert.Contains("plays once alert", heard);
         Assert.False(popup.Find("Cancel").gameObject.activeSelf);
+        Assert.True(Click("Confirm"));
+        Engine.RunFrames(2);
+        Assert.Equal("Saved", Shown("Message"));
         Assert.True(Click("Confirm"));
         Engine.RunFrames(2);
 

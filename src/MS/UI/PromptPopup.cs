@@ -120,8 +120,9 @@ namespace MS.UI
 
             prompts.Add(prompt);
 
-            // While a prompt is visible, a new one only waits in the queue.
-            if (popup.activeInHierarchy)
+            // While a prompt is visible, or a closed one is not yet removed, a new one only waits
+            // in the queue.
+            if (popup.activeInHierarchy || currentPromptDisplayed != null)
             {
                 return;
             }

@@ -274,6 +274,23 @@ public class ComponentLibraryTests
     }
 
     [Fact]
+    public void L4_WalkerOfNetworksSwitchedOffAndOnWalksOnce()
+    {
+        var network = Obj("network").AddComponent<WaypointNetwork>();
+        network.waypoints.Add(Obj("far", new Vector3(10, 0, 0)).transform);
+        var walker = Obj("walker", active: false).AddComponent<MoveOnWaypointNetworks>();
+        Set(walker, "waypointNetworks", new[] { network }).moveSpeed = 2;
+        walker.gameObject.SetActive(true);
+
+        Engine.RunFrames(30);
+        walker.enabled = false;
+        walker.enabled = true;
+        Engine.RunFrames(30);
+
+        Assert.InRange(walker.transform.position.x, 1.9f, 2.1f);
+    }
+
+    [Fact]
     public void L5_AreaClampsOrWrapsAMover()
     {
         var area = Obj("area");

@@ -31,8 +31,11 @@ namespace MS.Utility
 
         private void OnEnable()
         {
-            // Starts a new loop every enable; the index is not reset, so movement resumes on the
+            // Starts a new loop every enable, after stopping one still running from before a
+            // disable and the mover's legs; the index is not reset, so movement resumes on the
             // network after the last one finished.
+            StopAllCoroutines();
+            waypointNetworkMover.Stop();
             StartCoroutine(MoveRoutine());
         }
         #endregion

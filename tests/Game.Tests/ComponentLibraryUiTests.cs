@@ -154,13 +154,19 @@ public class ComponentLibraryUiTests
         var sfxSource = sfx.gameObject.AddComponent<AudioSource>();
         Set(Set(Set(sfx, "sfxAudioSource", sfxSource), "bgMusicAudioSource", sfxSource), "buttonClickSFX", new AudioClip { name = "click" });
         var quit = ButtonWith<QuitGameButton>("quit");
-        foreach (var c in new Component[] { fxButton, toggle, link, sfx, quit }) c.gameObject.SetActive(true);
+        var plain = ButtonWith<UiButtonFunction>("plain");
+        foreach (var c in new Component[] { fxButton, toggle, link, sfx, quit, plain }) c.gameObject.SetActive(true);
         void Click(Component c) => c.GetComponent<Button>().onClick.Invoke();
+        int taps = 0;
+        plain.Button.onClick.AddListener(() => taps++);
+        plain.enabled = false;
+        plain.enabled = true;
+        Click(plain);
 
         fxButton.gameObject.SetActive(false);
         fxButton.gameObject.SetActive(true);
         Click(fxButton);
-        Assert.True(lamp.activeSelf && plays == 1);
+        Assert.True(lamp.activeSelf && plays == 1 && taps == 1);
         Click(toggle);
         Assert.True(toggle.IsOn && knob.sprite == on && knob.transform.position == new Vector3(20, 0, 0));
         Click(toggle);

@@ -13,8 +13,7 @@ namespace MS.Utility
         }
 
         /// <summary>
-        /// Listener is added on every enable and all listeners are removed on disable, including
-        /// ones added elsewhere.
+        /// Listener is added on every enable and removed on disable; ones added elsewhere stay.
         /// </summary>
         public virtual void OnEnable()
         {
@@ -27,7 +26,7 @@ namespace MS.Utility
         }
         public virtual void OnDisable()
         {
-            Button.onClick.RemoveAllListeners();
+            Button.onClick.RemoveListener(OnClick);
         }
     }
 }

@@ -215,6 +215,8 @@ public class ComponentLibraryTests
         var screen = Obj("marker", new Vector3(Screen.width / 2f + 108, Screen.height / 2f, 0));
         var pointer = Obj("pointer").AddComponent<FollowFromScreenToWorldPosition>();
         (pointer.target, pointer.hardFollow) = (screen.transform, true);
+        var glider = Obj("glider").AddComponent<FollowFromScreenToWorldPosition>();
+        (glider.target, glider.followSpeed) = (screen.transform, 6);
 
         Engine.RunFrames(30);
 
@@ -223,6 +225,7 @@ public class ComponentLibraryTests
         Near(-Vector3.forward, billboard.transform.forward);
         Assert.True(locked.transform.rotation == Quaternion.Euler(0, 45, 0));
         Near(new Vector3(-1, 0, 20), pointer.transform.position);
+        Near(new Vector3(-1, 0, 20).normalized * 3, glider.transform.position);
     }
 
     [Fact]

@@ -59,9 +59,8 @@ namespace MS.Movement
                     return;
                 }
 
-                // The step here is not scaled by deltaTime, so followSpeed is a distance per frame
-                // and the speed depends on frame rate.
-                transform.position = Vector3.MoveTowards(transform.position, targetFixedPosition, followSpeed);
+                // followSpeed is units per second.
+                transform.position = Vector3.MoveTowards(transform.position, targetFixedPosition, followSpeed * Time.deltaTime);
             }
             else
             {

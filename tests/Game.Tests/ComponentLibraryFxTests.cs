@@ -109,7 +109,7 @@ public class ComponentLibraryFxTests
         AnimatorState State(string name, float delay = 0) => new AnimatorState { animator = animator, stateName = name, stateHash = H(name), delayAnimation = delay };
         var fx = Fx();
         fx.animations.animatorStates = new[] { State("Idle"), State("Wave", 0.5f) };
-        fx.animatorLayers.animatorLayers = new[] { new AnimatorLayer { animator = animator, layerIndex = 1, layerWeight = 0.3f } };
+        fx.animatorLayers.animatorLayers = new[] { Set(new AnimatorLayer { animator = animator, layerWeight = 0.3f }, "layerName", "Upper") };
         fx.animatorParameters.animatorParametersSets = new[] { new AnimatorParametersSet
         {
             setBool = new AnimatorBoolParameter { animator = animator, parameterHash = H("Armed"), value = true },

@@ -6,7 +6,7 @@ using System.Linq;
 namespace MS.Utility
 {
     /// <summary>
-    /// Layer index is resolved ahead of time from layerName by SetLayerIndex.
+    /// Layer index is resolved from layerName by SetLayerIndex before each weight is set.
     /// </summary>
     [System.Serializable]
     public class AnimatorLayer
@@ -31,7 +31,7 @@ namespace MS.Utility
                 return;
             }
 
-            // Uses the stored layerIndex, so it must be refreshed when layerName changes.
+            SetLayerIndex();
             animator.SetLayerWeight(layerIndex, layerWeight);
         }
         public void SetLayerWeight(float weight)
@@ -41,6 +41,7 @@ namespace MS.Utility
                 return;
             }
 
+            SetLayerIndex();
             animator.SetLayerWeight(layerIndex, weight);
         }
         public void SetLayerWeight(bool toggle)
@@ -50,6 +51,7 @@ namespace MS.Utility
                 return;
             }
 
+            SetLayerIndex();
             // Toggle maps true to full weight 1 and false to 0.
             animator.SetLayerWeight(layerIndex, toggle ? 1 : 0);
         }

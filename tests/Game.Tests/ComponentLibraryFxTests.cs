@@ -106,7 +106,7 @@ public class ComponentLibraryFxTests
             animationClips = new[] { new AnimationClip { name = "Idle" }, new AnimationClip { name = "Wave", layer = 1, length = 0.5f } },
         };
         int H(string name) => Animator.StringToHash(name);
-        AnimatorState State(string name, float delay = 0) => new AnimatorState { animator = animator, stateName = name, stateHash = H(name), delayAnimation = delay };
+        AnimatorState State(string name, float delay = 0) => new AnimatorState { animator = animator, stateName = name, delayAnimation = delay };
         var fx = Fx();
         fx.animations.animatorStates = new[] { State("Idle"), State("Wave", 0.5f) };
         fx.animatorLayers.animatorLayers = new[] { Set(new AnimatorLayer { animator = animator, layerWeight = 0.3f }, "layerName", "Upper") };

@@ -8,7 +8,7 @@ using Sirenix.Utilities;
 namespace MS.Utility
 {
     /// <summary>
-    /// Stores a state hash and layer index resolved ahead of time from stateName.
+    /// Stores a state hash and layer index resolved from stateName each time it plays.
     /// </summary>
     [System.Serializable]
 	public class AnimatorState
@@ -37,6 +37,8 @@ namespace MS.Utility
             {
                 return;
             }
+
+            SetHash();
 
             if (delayAnimation > 0)
             {
@@ -79,7 +81,7 @@ namespace MS.Utility
 
         private void SetHash()
         {
-            // Must be rerun whenever stateName or the animator changes, or stale hashes are used.
+            // Play reruns this, so a changed stateName or animator is followed.
             stateHash = Animator.StringToHash(stateName);
             stateLayerIndex = UtilityMethods.GetAnimatorStateLayerIndex(animator, stateName);
         }

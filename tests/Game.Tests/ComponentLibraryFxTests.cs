@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -140,6 +141,29 @@ public class ComponentLibraryFxTests
 
         Assert.True(animator.GetBool(H("Shield")));
         Assert.Same(swap, animator.runtimeAnimatorController);
+    }
+
+    [Fact]
+    public void L12_WaitsEndWhenThePlayedStatesEnd()
+    {
+        var animator = Obj("hero").AddComponent<Animator>();
+        animator.runtimeAnimatorController = new RuntimeAnimatorController
+        {
+            layers = new[] { "Base Layer", "Upper" },
+            animationClips = new[] { new AnimationClip { name = "Idle", length = 0.25f }, new AnimationClip { name = "Wave", layer = 1, length = 0.5f } },
+        };
+        AnimatorState State(string name, float delay = 0) => new AnimatorState { animator = animator, stateName = name, delayAnimation = delay };
+        var host = Obj("host").AddComponent<ToggleSetAnimatorBoolean>();
+        float Waited(IEnumerator wait)
+        {
+            float start = Time.time, end = -1;
+            IEnumerator Then() { yield return wait; end = Time.time; }
+            host.StartCoroutine(Then());
+            while (end < 0) Engine.Frame();
+            return end - start;
+        }
+
+        Assert.InRange(Waited(State("Wave", 0.5f).PlayAndWaitForAnimationEnd()), 1f, 1.05f);
     }
 
     [Fact]

@@ -73,7 +73,12 @@ namespace MS.Utility
             }
             Play();
 
-            // One frame so the state info reflects the state just played.
+            // A delayed state starts only after its delay; then one frame so the state info
+            // reflects the state just played.
+            if (delayAnimation > 0)
+            {
+                yield return wait_delay;
+            }
             yield return null;
 
             yield return new WaitForSeconds(animator.GetCurrentAnimatorStateInfo(stateLayerIndex).length);

@@ -164,6 +164,17 @@ public class ComponentLibraryFxTests
         }
 
         Assert.InRange(Waited(State("Wave", 0.5f).PlayAndWaitForAnimationEnd()), 1f, 1.05f);
+        Assert.InRange(Waited(new AnimatorPlayer { animatorStates = new[] { State("Idle", 0.5f), State("Wave") } }.PlayAndWaitForAnimationEnd()), 0.75f, 0.8f);
+        var either = new AnimatorPlayer { playRandom = true, animatorStates = new[] { State("Idle"), State("Wave") } };
+        for (int i = 0; i < 6; i++)
+        {
+            animator.Play(Animator.StringToHash("Run"), 0);
+            animator.Play(Animator.StringToHash("Nod"), 1);
+            float waited = Waited(either.PlayAndWaitForAnimationEnd());
+            bool waved = animator.GetCurrentAnimatorStateInfo(1).shortNameHash == Animator.StringToHash("Wave");
+            Assert.NotEqual(waved, animator.GetCurrentAnimatorStateInfo(0).shortNameHash == Animator.StringToHash("Idle"));
+            Assert.InRange(waited, waved ? 0.5f : 0.25f, waved ? 0.55f : 0.3f);
+        }
     }
 
     [Fact]

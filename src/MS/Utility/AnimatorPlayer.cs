@@ -57,20 +57,31 @@ namespace MS.Utility
                 yield break;
             }
 
-            for (int i = 0; i < animatorStates.Length; i++)
+            // As in Play, one random state or every state plays, once; only those are waited for.
+            int first = playRandom ? Random.Range(0, animatorStates.Length) : 0;
+            int end = playRandom ? first + 1 : animatorStates.Length;
+            float delay = 0;
+
+            for (int i = first; i < end; i++)
             {
-                // Play already plays all states, so this calls it once per state.
-                Play();
+                animatorStates[i].Play();
+                delay = System.Math.Max(delay, animatorStates[i].delayAnimation);
             }
 
-            // Waits one frame so the animator reports the new state before its length is read.
+            // Waits out the longest delay, then one frame so the animator reports the new states
+            // before their lengths are read.
+            if (delay > 0)
+            {
+                yield return new WaitForSeconds(delay);
+            }
             yield return null;
 
             float duration = 0;
 
-            for (int i = 0; i < animatorStates.Length; i++)
+            for (int i = first; i < end; i++)
             {
-                float d = animatorStates[i].animator.GetCurrentAnimatorStateInfo(animatorStates[i].stateLayerIndex).length;
+                // A state with a shorter delay has already played for the difference.
+                float d = animatorStates[i].delayAnimation - delay + animatorStates[i].animator.GetCurrentAnimatorStateInfo(animatorStates[i].stateLayerIndex).length;
                 if (d > duration)
                 {
                     duration = d;

@@ -71,7 +71,7 @@ namespace MS.UI
 			{
 				uiSelects.Remove(uiSelect);
 				// When the current entry is removed, the newest remaining one takes over. If none
-				// remain, current still points at the removed entry.
+				// remain, current is cleared.
 				if (uiSelect == current)
 				{
 					int lastSelected = uiSelects.Count - 1;
@@ -82,6 +82,10 @@ namespace MS.UI
 					if (uiSelects.IsNullOrEmpty() == false)
 					{
 						current = uiSelects[lastSelected];
+					}
+					else
+					{
+						current = null;
 					}
 				}
 			}

@@ -74,9 +74,8 @@ namespace MS.Movement
                 }
             }
 
-            // Slerp treats both points as directions from the world origin, so the path is an arc
-            // rather than a straight line.
-            transform.position = Vector3.Slerp(rightPoint, leftPoint, lerp);
+            // The sway runs on the straight line between the two points.
+            transform.position = Vector3.Lerp(rightPoint, leftPoint, lerp);
         }
     }
 }

@@ -24,6 +24,13 @@ namespace MS.Movement
         [Tooltip ("When the object is not moving it will use the original rotation")]
         bool originalRotationInIdle = true;
 
+        Quaternion originalRotation;
+
+        private void Awake()
+        {
+            originalRotation = transform.rotation;
+        }
+
         /// <summary>
         /// updateTime is forced to zero along with the flags.
         /// </summary>
@@ -41,11 +48,10 @@ namespace MS.Movement
 
             if (originalRotationInIdle)
             {
-                // At rest this resets to the world identity rotation, not to the rotation the
-                // object started with.
+                // At rest this resets to the rotation the object started with.
                 if (velocityTracker.Velocity.magnitude <= 0.0f)
                 {
-                    transform.rotation = Quaternion.identity;
+                    transform.rotation = originalRotation;
                     return;
                 }
             }

@@ -180,9 +180,9 @@ public class ObjectPool : MonoBehaviour
         objectPool = new List<GameObject>();
         for (int i = 0; i < spawnAmount; i++)
         {
-            // Prewarmed copies keep the prefab's own active state and are not deactivated here, so
-            // an active prefab gives copies that count as in use.
+            // Prewarmed copies start inactive, as grown ones do, so they are free to spawn.
             GameObject obj = Instantiate(objectToPool);
+            obj.SetActive(false);
             objectPool.Add(obj);
             if (spawnAsChildren)
             {

@@ -103,6 +103,10 @@ public class ComponentLibraryWorldTests
         Assert.Same(first, again);
         Assert.True(again.activeInHierarchy && again.transform.parent == pool.transform);
         Assert.Equal(3, extra.Distinct().Count(g => g.activeSelf));
+        var lit = Obj("lit", active: false).AddComponent<ObjectPool>();
+        (lit.objectToPool, lit.spawnAmount) = (Prefab("Spark"), 1);
+        lit.gameObject.SetActive(true);
+        Assert.NotNull(lit.Spawn());
     }
 
     [Fact]

@@ -98,9 +98,9 @@ namespace VerticalShooter
                 {
                     this.pointsA = GameObject.FindGameObjectsWithTag(this.tagPointA.tag);
                     int newRandomIndex = Random.Range(0, this.pointsA.Length);
-                    // If the random pick is also inactive, the old inactive point is kept and the
-                    // search repeats next frame.
-                    this.pointA = this.pointsA[newRandomIndex].gameObject.activeInHierarchy == true ? this.pointsA[newRandomIndex].transform : this.pointA;
+                    // If none is found or the random pick is also inactive, the old inactive point is
+                    // kept and the search repeats next frame.
+                    this.pointA = this.pointsA.Length > 0 && this.pointsA[newRandomIndex].gameObject.activeInHierarchy == true ? this.pointsA[newRandomIndex].transform : this.pointA;
                 }
 
                 /* Check if point point B is still active */
@@ -108,7 +108,7 @@ namespace VerticalShooter
                 {
                     this.pointsB = GameObject.FindGameObjectsWithTag(this.tagPointB.tag);
                     int newRandomIndex = Random.Range(0, this.pointsB.Length);
-                    this.pointB = this.pointsB[newRandomIndex].gameObject.activeInHierarchy == true ? this.pointsB[newRandomIndex].transform : this.pointB;
+                    this.pointB = this.pointsB.Length > 0 && this.pointsB[newRandomIndex].gameObject.activeInHierarchy == true ? this.pointsB[newRandomIndex].transform : this.pointB;
                 }
             }
             
@@ -138,8 +138,9 @@ namespace VerticalShooter
                 this.moveToA = false;
                 
                 // Re-picking reads pointsA and pointsB, which are only filled when
-                // findMovePointsByTag is set, and does not claim the new points.
-                if (this.randomizePointEachMove)
+                // findMovePointsByTag is set, so without found points the points stay; it does not
+                // claim the new points.
+                if (this.randomizePointEachMove && this.pointsA?.Length > 0 && this.pointsB?.Length > 0)
                 {
                     this.pointA = this.pointsA[Random.Range(0, this.pointsA.Length)].transform;
                     this.pointB = this.pointsB[Random.Range(0, this.pointsB.Length)].transform;
@@ -156,7 +157,7 @@ namespace VerticalShooter
             
             this.moveToA = true;
             
-            if (this.randomizePointEachMove)
+            if (this.randomizePointEachMove && this.pointsA?.Length > 0 && this.pointsB?.Length > 0)
             {
                 this.pointA = this.pointsA[Random.Range(0, this.pointsA.Length)].transform;
                 this.pointB = this.pointsB[Random.Range(0, this.pointsB.Length)].transform;

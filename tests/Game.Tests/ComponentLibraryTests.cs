@@ -195,6 +195,30 @@ public class ComponentLibraryTests
     }
 
     [Fact]
+    public void L2_PatternKeepsItsPointWhenNoTaggedOneIsFreeAndReRollsOnlyFoundPoints()
+    {
+        var pointA = Obj("A", new Vector3(0, 1, 0));
+        pointA.tag = "PointA";
+        Obj("B", new Vector3(5, 0, 0)).tag = "PointB";
+        var seeker = Managed<SimpleMovementPattern>("seeker", p =>
+        {
+            Set(Set(Set(p, "movementType", "ToPoint"), "findMovePointsByTag", true), "claimMovePoints", false);
+            Set(Set(p, "tagPointA", new TagPicker { tag = "PointA" }), "tagPointB", new TagPicker { tag = "PointB" });
+        });
+        var shuttle = Managed<SimpleMovementPattern>("shuttle", p =>
+        {
+            Set(p, "randomizePointEachMove", true);
+            (p.pointA, p.pointB) = (Obj("C", new Vector3(0, 0, 1)).transform, Obj("D").transform);
+        });
+        pointA.SetActive(false);
+
+        var heard = Heard(() => Engine.RunFrames(30));
+
+        Assert.True(Vector3.Distance(pointA.transform.position, seeker.transform.position) <= 0.1f);
+        Assert.DoesNotContain("[Exception]", heard);
+    }
+
+    [Fact]
     public void L3_FollowFaceAndLockRotation()
     {
         var cam = Obj("Main Camera", new Vector3(0, 0, -10)).AddComponent<Camera>();

@@ -27,6 +27,8 @@ public class ObjectSpawnerTimer : MonoBehaviour
     }
     void Start()
     {
+        // A loop that validation started before startup is replaced, so only one runs.
+        StopAllCoroutines();
         StartCoroutine(Spawn());
     }
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using MS;
 using MS.Effects;
 using MS.Manager;
@@ -124,6 +125,7 @@ public class ComponentLibraryWorldTests
         var rows = Obj("rows", new Vector3(0, 10, 0), false).AddComponent<RowsSpawner>();
         Set(Set(Set(Set(Set(rows, "gameObjectPrefab", prefab), "columns", 3), "rows", 2), "horizontalDistance", 1f), "verticalDistance", 1f);
         foreach (var go in new[] { timer.gameObject, within.gameObject, rows.gameObject }) go.SetActive(true);
+        typeof(ObjectSpawnerTimer).GetMethod("OnValidate", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(timer, null);
         var announced = new List<Vector3>();
         System.EventHandler<ObjectSpawnerManager.ObjectSpawnedEventArgs> heard = (s, e) => announced.Add(e.gameObject.transform.position);
         ObjectSpawnerManager.OnObjectSpawned += heard;

@@ -45,6 +45,8 @@ public class VelocityTracker : ManagedUpdateBehaviour
         float theta = 0;
         Vector3 axis = Vector3.zero;
         q.ToAngleAxis(out theta, out axis);
+        // ToAngleAxis gives 0 to 360 degrees; above 180 it is the short turn the other way round.
+        if (theta > 180) theta -= 360;
         // ToAngleAxis gives degrees, and the result is in radians per second.
         theta *= Mathf.Deg2Rad;
         AngularVelocity = axis * theta * (1/Time.deltaTime);

@@ -77,6 +77,12 @@ public class ComponentLibraryWorldTests
         Near(Vector3.right, body.transform.right);
         Assert.Equal(3f, animator.GetFloat(speed.parameterHash), 3);
         Near(new Vector3(0, Mathf.PI / 2, 0), spin.AngularVelocity);
+        var turn = Obj("turn").AddComponent<VelocityTracker>();
+        turn.transform.rotation = Quaternion.Euler(0, 359, 0);
+        Engine.RunFrames(1);
+        turn.transform.rotation = Quaternion.Euler(0, 0.5f, 0);
+        Engine.RunFrames(1);
+        Near(new Vector3(0, Mathf.PI / 2, 0), turn.AngularVelocity);
     }
 
     [Fact]

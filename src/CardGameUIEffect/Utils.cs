@@ -15,16 +15,16 @@ namespace CardGameUIEffect
         public static float GetAngleByVector(float len_x, float len_y)
         {
             // Zero components return fixed angles before any Atan2: (0,0) gives 0, (-x,0) gives
-            // 270, (+x,0) gives 90.
+            // 90, (+x,0) gives 270, as the quadrants beside each axis do.
             if (len_y == 0)
             {
                 if (len_x < 0)
                 {
-                    return 270.0f;
+                    return 90.0f;
                 }
                 else if (len_x > 0)
                 {
-                    return 90.0f;
+                    return 270.0f;
                 }
                 else
                 {

@@ -380,5 +380,6 @@ public class ComponentLibraryFxTests
         Assert.Equal(1, pile.hp);
         Assert.Equal(15, pile.pile.Count);
         Assert.Same(hand.cardInfos, pile.pile);
+        Assert.Equal((90f, 270f), (Utils.GetAngleByVector(-1, 0), Utils.GetAngleByVector(1, 0)));
     }
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI.Extensions;
 
-public class WarmUpComboboxes : MonoBehaviour
+public class WarmUpComboBoxes : MonoBehaviour
 {
     public AutoCompleteComboBox acb;
 

@@ -364,7 +364,7 @@ public class ComponentLibraryUiTests
         var panel = Obj("panel", active: false);
         var knobs = panel.AddComponent<KnobManagement>();
         (knobs.Knob, knobs.KnobValue, knobs.SetKnobValue) = (Obj("knob").AddComponent<UI_Knob>(), Obj("value").AddComponent<Text>(), Obj("input").AddComponent<InputField>());
-        var combos = panel.AddComponent<WarmUpComboboxes>();
+        var combos = panel.AddComponent<WarmUpComboBoxes>();
         (combos.acb, combos.cb, combos.ddl) = (Obj("auto").AddComponent<AutoCompleteComboBox>(), Obj("combo").AddComponent<ComboBox>(), Obj("list").AddComponent<DropDownList>());
         panel.SetActive(true);
 

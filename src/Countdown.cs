@@ -6,7 +6,7 @@ using TMPro;
 /// <summary>
 /// Shows the remaining time in a TMP_Text on the same object, which is needed from Awake on.
 /// </summary>
-[RequireComponent(typeof(AudioSource))]
+[RequireComponent(typeof(TMP_Text))]
 public class Countdown : MonoBehaviour
 {
     public delegate void Event();

@@ -22,6 +22,7 @@ public class HighlightGroupManager : MonoBehaviour
     {
         for (int i = 0; i < selectionHighlights.Length; i++)
         {
+            selectionHighlights[i].OnSelectionHighlighted -= HighlightGroupManager_OnSelectionHighlighted;
             selectionHighlights[i].OnSelectionHighlighted += HighlightGroupManager_OnSelectionHighlighted;
         }
     }
@@ -57,8 +58,8 @@ public class HighlightGroupManager : MonoBehaviour
         this.HasBeenSelected = false;
     }
     /// <summary>
-    /// Replaces the list with the current children and subscribes them; handlers on the old list
-    /// stay attached, and calling this while enabled and then toggling can subscribe twice.
+    /// Replaces the list with the current children and subscribes each of them once; handlers on
+    /// old entries that are no longer children stay attached.
     /// </summary>
     public void AddChildren()
     {
@@ -68,6 +69,7 @@ public class HighlightGroupManager : MonoBehaviour
         UnselectAll();
         for (int i = 0; i < selectionHighlights.Length; i++)
         {
+            selectionHighlights[i].OnSelectionHighlighted -= HighlightGroupManager_OnSelectionHighlighted;
             selectionHighlights[i].OnSelectionHighlighted += HighlightGroupManager_OnSelectionHighlighted;
         }
     }

@@ -12,6 +12,7 @@ public class MessagePopupContent : MonoBehaviour
     [SerializeField] private Text titleText;
     [SerializeField] private Text messageText;
     [SerializeField] private Image image;
+    private Sprite downloadedSprite;
 
     public void Initialize(string title, string message, string url)
     {
@@ -23,8 +24,18 @@ public class MessagePopupContent : MonoBehaviour
         this.GetComponentInParent<MessagePopup>().ForceRebuildCanvas();
         StartCoroutine(DownloadImageFromUrlRoutine(url, (texture) => {
             // A pivot of Vector2.zero puts the sprite pivot at its bottom-left corner.
-            SetSprite(Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero));
+            SetSprite(downloadedSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero));
         }));
+    }
+
+    private void OnDestroy()
+    {
+        // The downloaded texture and its sprite belong to this entry alone, so they go with it.
+        if (downloadedSprite != null)
+        {
+            Destroy(downloadedSprite.texture);
+            Destroy(downloadedSprite);
+        }
     }
 
     private void SetSprite(Sprite sprite)

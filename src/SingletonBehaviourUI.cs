@@ -35,7 +35,8 @@ public abstract class SingletonBehaviourUI<T> : MonoBehaviour where T:MonoBehavi
 		
 		Debug.LogFormat("Singleton-Instance for {0} does not exist. Creating", typeof(T).Name);
 		// The prefab must be at Resources/Prefabs/UI/Panels and named exactly like the class T.
-		var obj = Instantiate(Resources.Load($"Prefabs/UI/Panels/{typeof(T).Name}")) as GameObject;
+		var prefab = Resources.Load($"Prefabs/UI/Panels/{typeof(T).Name}");
+		var obj = prefab == null ? null : Instantiate(prefab) as GameObject;
 		if (obj == null)
 		{
 			Debug.LogErrorFormat("Cannot find object of Name {0} in path Resources/Prefabs/UI", typeof(T).Name);

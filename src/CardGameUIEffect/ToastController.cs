@@ -25,6 +25,11 @@ namespace CardGameUIEffect {
       }
     }
 
+    // Hiding stops the timer, so the next show starts a new one.
+    void OnDisable() {
+      pendingDestroy = false;
+    }
+
     IEnumerator SelfDisable() {
       yield return new WaitForSeconds(duration);
       this.gameObject.SetActive(false);

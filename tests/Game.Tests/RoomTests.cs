@@ -150,8 +150,8 @@ public class RoomTests
         // The late card is asked for again and again; then it is there.
         MonsterRoomPanel.Instance.PrepareLoot(loot);
         TreasureRoomPanel.Instance.PrepareLoot(loot);
-        game.Do("wait 1");
-        Assert.Contains("MessagePanel(Clone)/Message [Text] Failed to load loot. Trying again...", game.Look());
+        string heard = SceneKit.Heard(() => game.Do("wait 1"));
+        Assert.True(heard.Split('\n').Count(line => line.Contains("GET /api/cards/" + late + "?")) > 2);
         Run.Api("POST", "cards", lateCard);
         game.Do("wait 1");
         string screen = game.Look();

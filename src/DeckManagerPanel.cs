@@ -739,12 +739,12 @@ public class DeckManagerPanel : SingletonBehaviourUI<DeckManagerPanel>
     {
         string name = deckNameTmpInputField.text;
 
-        // Every GameData deck with a matching name is overwritten and sent to the server, and all
-        // of them share the SelectedCards list reference and take the selected flag the toggle set
-        // on the local entry.
+        // Every GameData deck with a matching name is overwritten and sent to the server, and each
+        // takes a copy of the SelectedCards list and the selected flag the toggle set on the local
+        // entry.
         for(int a=0; a<GameData.instance.decks.Count; a++){
             if(name.Equals( GameData.instance.decks[a].name)){
-                GameData.instance.decks[a].playerCards = SelectedCards;
+                GameData.instance.decks[a].playerCards = new List<PlayerCard>(SelectedCards);
                 GameData.instance.decks[a].selected = deckBuilderSaveData.savedDecks[name].selected;
                 // A deck without a server id has never been created there, so it is POSTed;
                 // otherwise it is PATCHed.
@@ -757,7 +757,7 @@ public class DeckManagerPanel : SingletonBehaviourUI<DeckManagerPanel>
     private void ConfirmSave()
     {
         // A new deck has a null id, so the request below is always a POST.
-        Deck deck = new Deck(null, false, deckNameTmpInputField.text, GameData.instance.getPlayer(), SelectedCards);
+        Deck deck = new Deck(null, false, deckNameTmpInputField.text, GameData.instance.getPlayer(), new List<PlayerCard>(SelectedCards));
         GameData.instance.decks.Add(deck);
 
         MainMenuManager._instance.saveDeck(deck, string.IsNullOrEmpty(deck.id) ? RequestMethod.POST : RequestMethod.PATCH);

@@ -143,6 +143,23 @@ public class DeckManagerTests
     }
 
     [Fact]
+    public void ASavedDeckKeepsItsCardsWhileTheNextDeckIsBuilt()
+    {
+        using GameSession game = Open();
+        game.Do("click " + Panel + "CreateDeck");
+        game.Do("click " + Tile(game, "Gladius"));
+        game.Do("type " + Panel + "SelectedDeck/Name Raid");
+        game.Do("click " + Panel + "SaveDeck");
+        game.Do("click " + Panel + "Back");
+        game.Do("click " + Panel + "CreateDeck");
+        game.Do("click " + Tile(game, "Wooden Shield"));
+        game.Do("type " + Panel + "SelectedDeck/Name Duel");
+        game.Do("click " + Panel + "SaveDeck");
+        Assert.Equal(new[] { "Gladius" }, CardNames(LocalDecks()["Raid"]));
+        Assert.Equal(new[] { "Wooden Shield" }, CardNames(LocalDecks()["Duel"]));
+    }
+
+    [Fact]
     public void ResetClearsTheSavedDecksAndSavesNone()
     {
         using GameSession game = Open();

@@ -124,8 +124,8 @@ public class DeckManagerPanel : SingletonBehaviourUI<DeckManagerPanel>
     }
 
     /// <summary>
-    /// Load only starts an asynchronous fetch, so deckBuilderSaveData stays null until the server
-    /// answers; handlers that touch it before then will throw.
+    /// Load only starts an asynchronous fetch, so until the server answers, or when the fetch fails,
+    /// deckBuilderSaveData is the empty store it starts as.
     /// </summary>
     protected override void Awake()
     {
@@ -709,7 +709,7 @@ public class DeckManagerPanel : SingletonBehaviourUI<DeckManagerPanel>
         public Dictionary<string, Deck> savedDecks = new Dictionary<string, Deck>();
     }
 
-    private DeckBuilderSaveData deckBuilderSaveData;
+    private DeckBuilderSaveData deckBuilderSaveData = new DeckBuilderSaveData();
     private const string deckDataSaveFileName = "DeckBuilderSave.data";
 
     /// <summary>

@@ -160,6 +160,16 @@ public class DeckManagerTests
     }
 
     [Fact]
+    public void ADeckIsSavedHereWhenTheServerIsDown()
+    {
+        using GameSession game = Open((session, _) => session.Servers.Dispose());
+        game.Do("click " + Panel + "CreateDeck");
+        game.Do("type " + Panel + "SelectedDeck/Name Raid");
+        game.Do("click " + Panel + "SaveDeck");
+        Assert.True(LocalDecks().ContainsKey("Raid"));
+    }
+
+    [Fact]
     public void ResetClearsTheSavedDecksAndSavesNone()
     {
         using GameSession game = Open();

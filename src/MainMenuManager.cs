@@ -1248,8 +1248,8 @@ public class MainMenuManager : MonoBehaviour {
 
     /// <summary>
     /// If the hand is not loaded or no deck was chosen, the player's initial-hand deck is fetched
-    /// and the first deck is used. Otherwise the deck chosen on character selection fills the hand
-    /// when the hand is empty.
+    /// and the first deck is used; with no selected deck on the server the hand stays empty.
+    /// Otherwise the deck chosen on character selection fills the hand when the hand is empty.
     /// </summary>
     private void fetchInitialHand() {
         if (!GameData.instance.loadingStatus.isPlayerInitialHandLoadingComplete || !GameData.instance.loadingStatus.isPlayerInitialHandLoadedSuccessfully || CharacterSelectionManager.Instance.selectedDeck == null) {
@@ -1274,8 +1274,8 @@ public class MainMenuManager : MonoBehaviour {
                         deck = decks[0];
                     }
 
-                    print("Deck: " + deck.toJSON());
-                    for (int i = 0; i < deck.playerCards.Count; i++) {
+                    print("Deck: " + deck?.toJSON());
+                    for (int i = 0; deck != null && i < deck.playerCards.Count; i++) {
                         print("PlayerCard: " + deck.playerCards[i].toJSON());
                         // Each card is copied by going through JSON, so the hand does not share
                         // instances with the parsed deck.
@@ -1311,7 +1311,8 @@ public class MainMenuManager : MonoBehaviour {
             return;
         }
         isPlayerHandPrepared = true;
-        for (int i = 0; i < playerHand.Count; i++) {
+        // An empty hand comes as null from getPlayerHand.
+        for (int i = 0; playerHand != null && i < playerHand.Count; i++) {
             GameData.instance.playerHandCards.Add(playerHand[i]);
         }
         Debug.Log("Player hand prepared");

@@ -110,6 +110,16 @@ public class QuestTests
     }
 
     [Fact]
+    public void AQuickStartWithoutASelectedDeckStartsWithAnEmptyHand()
+    {
+        using GameSession game = Run.DemoPlayer();
+        Run.Api("PUT", "decks/1", "{\"selected\":false}");
+        game.Do("click OnClickStartWithQuestRoom");
+        Assert.Contains("QuestRoomPanel(Clone)", game.Look());
+        Assert.Empty(GameData.instance.playerHandCards);
+    }
+
+    [Fact]
     public void WithoutADirectionTheFirstAdjacentDecisionIsNext()
     {
         using GameSession game = Run.DemoPlayer();

@@ -185,10 +185,15 @@ public class PlayerStats : Singleton<PlayerStats>
 
     WebRequest updatePlayerStatRequest = null;
     /// <summary>
-    /// Cancels an unfinished update so only the newest PUT is in flight.
+    /// Cancels an unfinished update so only the newest PUT is in flight. Without a stored record (its
+    /// fetch or creation has not answered, or failed) there is nothing to update.
     /// </summary>
     public void updatePlayerStats()
     {
+        if (playerStat == null)
+        {
+            return;
+        }
         if (updatePlayerStatRequest != null)
         {
             updatePlayerStatRequest.Stop(this);

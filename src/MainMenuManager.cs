@@ -1558,6 +1558,8 @@ public class MainMenuManager : MonoBehaviour {
                 }
                 trapHandRequests.Clear();
                 GameData.instance.trapHandCards.Clear();
+                // A refetch after a failed load starts incomplete, so its responses are taken.
+                GameData.instance.loadingStatus.isTrapCardLoadingComplete = false;
 
                 for (int i = 0; i < trapRoom.traps.Count; i++) {
                     trapHandRequests.Add(new WebRequest(this,
@@ -1575,9 +1577,9 @@ public class MainMenuManager : MonoBehaviour {
                               GameData.instance.loadingStatus.isTrapCardLoadingComplete = true;
                               GameData.instance.loadingStatus.isTrapCardLoadingSuccessfully = false;
                           } else {
-                              // Once any trap card has set the complete flag, later responses are
-                              // ignored. A trap card with no special abilities therefore stops the
-                              // rest of the trap hand from being added.
+                              // Once any trap card of this fetch has set the complete flag, later
+                              // responses are ignored. A trap card with no special abilities
+                              // therefore stops the rest of the trap hand from being added.
                               if (!GameData.instance.loadingStatus.isTrapCardLoadingComplete) {
                                   Card card2 = Card.fromJSON(sanitizeAPI.sanitizeSingle(response));
                                   GameData.instance.trapHandCards.Add(PlayerCard.getInstance(card2, null));

@@ -89,6 +89,10 @@ public class RoomTests
         screen = game.Look();
         Assert.Contains("MessagePanel(Clone)/Message [Text] Failed to load assets.\nTrying again...", screen);
         Assert.DoesNotContain("TrapRoomPanel", screen);
+        // Once the card has its ability, the next try loads the room.
+        Run.Api("PUT", "cards/2", "{\"specialAbilities\":[{\"type\":\"discardCard\"}]}");
+        game.Do("wait 3");
+        Assert.Contains("TrapRoomPanel(Clone)/Heading [Text] Select a card to discard", game.Look());
     }
 
     [Fact]

@@ -17,7 +17,7 @@ class PlayerCardMessageSend
 
     /// <summary>
     /// Same connection flow as LeftDungeonMessageSend. The body is the card wrapped as StrapiSingle
-    /// data, sent as a JSON string.
+    /// data, with the addingCard and removingCard flags beside its fields, sent as a JSON string.
     /// </summary>
     static async Task<int> SslConnectionTestAsync(string brokerUrl, string address, string certfile, PlayerCard playerCard, bool addingCard, bool removingCard)
     {
@@ -46,7 +46,10 @@ class PlayerCardMessageSend
             // A new connection, session and link named "sender1" are created for every message.
             SenderLink senderLink = new SenderLink(new Session(connection), "sender1", address);
 
-            var packetObject = new StrapiSingle { data = playerCard.toPostable() }.toJSON();
+            JObject data = (JObject)playerCard.toPostable();
+            data.Add("addingCard", addingCard);
+            data.Add("removingCard", removingCard);
+            var packetObject = new StrapiSingle { data = data }.toJSON();
 
             Message message = new Message(packetObject);
 

@@ -56,7 +56,9 @@ public class RoomTests
         Assert.Contains(Treasure + "Loot0/CardPoint/Card-Frame-rare(Clone) [Image, Button] Backpack", screen);
         Assert.Contains(Treasure + "Loot2/CardPoint/Card-Frame-rare(Clone) [Image, Button] Backpack", screen);
         game.Do("click " + Treasure + "Loot1/Claim");
-        Assert.Equal("Backpack", (string)JObject.Parse(Run.Message(game, "playercards-events"))["data"]["card"]["name"]);
+        JObject sent = JObject.Parse(Run.Message(game, "playercards-events"));
+        Assert.Equal("Backpack", (string)sent["data"]["card"]["name"]);
+        Assert.True((bool)sent["data"]["addingCard"] && !(bool)sent["data"]["removingCard"]);
         screen = game.Look();
         Assert.Contains(Run.Gameplay + "Hand/Card-Frame-rare(Clone) [Image, Button] Backpack", screen);
         Assert.DoesNotContain("TreasureRoomPanel", screen);

@@ -15,8 +15,10 @@ public class Achievement
     public QuestEvent questEvent;
 
     /// <summary>
-    /// Card achievements always get type newCardsCollected, and id and name stay null.
+    /// Card achievements always get type newCardsCollected, and id and name stay null. fromJSON
+    /// builds through this one too, then sets id, name and type from the JSON.
     /// </summary>
+    [JsonConstructor]
     public Achievement(Card card, QuestEvent questEvent)
     {
         this.card = card;

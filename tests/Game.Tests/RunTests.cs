@@ -307,4 +307,13 @@ public class RunTests
         Assert.Contains(Enumerable.Range(0, 2000).Select(_ => new RoomSelection(table.levels[2], matrix).selectRoom()), room => room.biomeSubType == DecisionPoint.BiomeSubType.boss);
         Assert.Equal(DecisionPoint.Biome.temple, new RoomSelection(table.levels[3], matrix).selectRoom().biome);
     }
+
+    [Fact]
+    public void AnAchievementIsReadBackFromItsJson()
+    {
+        Achievement named = Achievement.fromJSON(new Achievement("4", "Rat slayer", AchievementType.newMonsterDefeated).toJSON());
+        Assert.Equal(("4", "Rat slayer", AchievementType.newMonsterDefeated), (named.id, named.name, named.type));
+        Achievement card = Achievement.fromJSON(new Achievement(Card.createCard("5"), null).toJSON());
+        Assert.Equal(("5", AchievementType.newCardsCollected), (card.card.id, card.type));
+    }
 }

@@ -255,10 +255,10 @@ public class DeckBuilderCardUi : MonoBehaviour, IPointerDownHandler
                 string battlebonusText = string.Empty;
 
                 // Each side of "bonus/opposing" appears only when non-zero. For example value 3
-                // and opposing -2 give a blue "+3", then "/", then a red part.
+                // and opposing -2 give a blue "+3", then "/", then a red "-2".
                 if (Mathf.Abs(value) > 0)
                 {
-                    battlebonusText += "<color=blue>" + GetSymbol(value, false) + value + "</color>";
+                    battlebonusText += "<color=blue>" + GetSymbol(value, false) + Mathf.Abs(value) + "</color>";
                 }
 
                 if (Mathf.Abs(value) > 0 && Mathf.Abs(opponentValue) > 0)
@@ -268,7 +268,7 @@ public class DeckBuilderCardUi : MonoBehaviour, IPointerDownHandler
 
                 if (Mathf.Abs(opponentValue) > 0)
                 {
-                    battlebonusText += "<color=red>" + GetSymbol(opponentValue, false) + opponentValue + "</color>";
+                    battlebonusText += "<color=red>" + GetSymbol(opponentValue, false) + Mathf.Abs(opponentValue) + "</color>";
                 }
 
                 powerCountText.text = battlebonusText;
@@ -312,24 +312,24 @@ public class DeckBuilderCardUi : MonoBehaviour, IPointerDownHandler
             {
                 int value = card.card.nonEquippableModifier.value;
 
-                tooltip += "Combat Bonus: " + GetSymbol(value, false) + value + "\n";
+                tooltip += "Combat Bonus: " + GetSymbol(value, false) + Mathf.Abs(value) + "\n";
 
                 if (card.card.nonEquippableModifier.crystalCost != null)
                 {
                     int value2 = card.card.nonEquippableModifier.crystalCost.GetTotalCost();
-                    tooltip += "Combat Crystal Cost: " + GetSymbol(value2, true) + value2 + "\n";                   
+                    tooltip += "Combat Crystal Cost: " + GetSymbol(value2, true) + Mathf.Abs(value2) + "\n";                   
                 }                
             }
 
             if (card.card.equippableModifier != null)
             {
                 int value = card.card.equippableModifier.value;
-                tooltip += "Equip Combat Bonus: " + GetSymbol(value, false) + value + "\n";
+                tooltip += "Equip Combat Bonus: " + GetSymbol(value, false) + Mathf.Abs(value) + "\n";
 
                 if (card.card.equippableModifier.crystalCost != null)
                 {
                     int value2 = card.card.equippableModifier.crystalCost.GetTotalCost();
-                    tooltip += "Equip Crystal Cost: " + GetSymbol(value2, true) + value2 + "\n";
+                    tooltip += "Equip Crystal Cost: " + GetSymbol(value2, true) + Mathf.Abs(value2) + "\n";
                 }
             }
 

@@ -1001,7 +1001,7 @@ public class MainMenuManager : MonoBehaviour {
     /// <summary>
     /// Exclusive loot is filtered out by the request and skipped again here on the client. The loot
     /// matrix is rebuilt on every successful load, but the loots list is only added to. The success
-    /// flag is not set in this callback.
+    /// flag, which a new run does not reset, keeps later runs from loading them again.
     /// </summary>
     private void fetchAllLootIds() {
         if (!GameData.instance.loadingStatus.isAllLootIdsLoadingComplete || !GameData.instance.loadingStatus.isAllLootIdsLoadedSuccessfully) {
@@ -1030,6 +1030,7 @@ public class MainMenuManager : MonoBehaviour {
                         this.loots.Add(loot);
                         this.lootMatrix.addLoot(loot);
                     }
+                    GameData.instance.loadingStatus.isAllLootIdsLoadedSuccessfully = true;
                 },
                 (error, result) => {
                     GameData.instance.loadingStatus.isAllLootIdsLoadingComplete = true;

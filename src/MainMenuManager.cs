@@ -1413,7 +1413,7 @@ public class MainMenuManager : MonoBehaviour {
         JObject bodyJsonObject = new JObject();
         bodyJsonObject.Add(new JProperty("query", query));
 
-        var wr = new UnityWebRequest(GameConfig.getAxieGraphqlEndPoint(), "POST");
+        using var wr = new UnityWebRequest(GameConfig.getAxieGraphqlEndPoint(), "POST");
 
         byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(bodyJsonObject.ToString().ToCharArray());
 

@@ -739,6 +739,13 @@ public class DeckManagerPanel : SingletonBehaviourUI<DeckManagerPanel>
     {
         string name = deckNameTmpInputField.text;
 
+        // A deck kept only in the local file has no GameData deck to overwrite, so it is saved as new.
+        if (!GameData.instance.decks.Exists(d => name.Equals(d.name)))
+        {
+            ConfirmSave();
+            return;
+        }
+
         // Every GameData deck with a matching name is overwritten and sent to the server, and each
         // takes a copy of the SelectedCards list and the selected flag the toggle set on the local
         // entry.

@@ -232,7 +232,11 @@ public class DeckManagerTests
         game.Do("click " + Tile(game, "Raid", "LoadDeckPopup/Decks"));
         Assert.Contains(Panel + "DeckCardsAmount [Text] 2/10", game.Look());
         Tile(game, "Throwing Dagger", "Side");
-        Tile(game, "Old", "LoadDeckPopup/Decks");
+        // A deck kept only here goes to the server when it is overwritten.
+        game.Do("click " + Tile(game, "Old", "LoadDeckPopup/Decks"));
+        game.Do("click " + Panel + "SaveDeck");
+        game.Do(Confirm);
+        Assert.Single(ServerDecks(game, "Old"));
     }
 
     [Fact]

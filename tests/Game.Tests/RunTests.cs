@@ -153,7 +153,8 @@ public class RunTests
         Assert.Contains(Run.Gameplay + "Hand/Card-Frame-uncommon(Clone) [Image, Button] Iron Boots", screen);
 
         // Equipping: the card leaves the hand for its slot and the character, its cost is paid and its value joins the total.
-        int die = GameData.instance.playerDiceNumber;
+        // The roll is set low, so that the daggers, not the equipped cards, put the player ahead.
+        int die = GameData.instance.playerDiceNumber = 1;
         game.Do("drag " + Run.Hand + " " + Run.Gameplay + "Equipment/righthand");
         game.Do("drag " + Run.Gameplay + "Hand/Card-Frame-uncommon(Clone) " + Run.Gameplay + "Equipment/leftfoot");
         screen = game.Look();

@@ -262,6 +262,8 @@ public class RunTests
         using GameSession game = Run.DemoPlayer();
         string loot = Run.OnlyLootCard(1);
         Run.Api("PUT", "decision-points/21", "{\"event\":" + Run.MonsterRoom(20, loot) + "}");
+        // The quick start's quest holds its start as it was stored, so it is pointed at the changed one.
+        Run.Api("PUT", "quests/12", "{\"start\":21}");
         game.Do("click OnClickStartQuest");
         Run.Roll(game);
         game.Do("click " + Run.Gameplay + "Submit");

@@ -106,7 +106,7 @@ public class MonsterRoomPanel : SingletonBehaviourUI<MonsterRoomPanel>
         int maxValue = 6;
         int calculatedDiceValue = value;
         GameData.instance.playerDiceNumber = calculatedDiceValue;
-        // Event payload is {max, rolled}, for example {4, 2}.
+        // Event payload is {max, rolled}, for example {6, 2}.
         int[] eventValues = new int[] {maxValue, calculatedDiceValue };
         int total = GameData.instance.PlayerCardValueTotal + GameData.instance.playerDiceNumber;
         PlayerDiceContent.GetChild(0).GetComponent<TMP_Text>().text = "+" +

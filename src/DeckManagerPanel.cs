@@ -125,11 +125,12 @@ public class DeckManagerPanel : SingletonBehaviourUI<DeckManagerPanel>
 
     /// <summary>
     /// Load only starts an asynchronous fetch, so until the server answers, or when the fetch fails,
-    /// deckBuilderSaveData is the empty store it starts as.
+    /// deckBuilderSaveData holds what the save file held, or is the empty store it starts as.
     /// </summary>
     protected override void Awake()
     {
         base.Awake();
+        deckBuilderSaveData = OdinSerializer.Load<DeckBuilderSaveData>(Sirenix.Serialization.DataFormat.Binary, deckDataSaveFileName, null, "Data") ?? deckBuilderSaveData;
         Load();
         deckCardsAmountText.text = SelectedCards.Count.ToString() + "/" + 10.ToString();
         // Clearing both flags before asking MainMenuManager to repopulate lets other code wait for

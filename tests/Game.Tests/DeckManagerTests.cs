@@ -162,11 +162,15 @@ public class DeckManagerTests
     [Fact]
     public void ADeckIsSavedHereWhenTheServerIsDown()
     {
-        using GameSession game = Open((session, _) => session.Servers.Dispose());
+        using GameSession game = Open((session, _) =>
+        {
+            OdinSerializer.Save(new DeckManagerPanel.DeckBuilderSaveData { savedDecks = { ["Old"] = new Deck(null, false, "Old", null, new List<PlayerCard>()) } }, DataFormat.Binary, "DeckBuilderSave.data", null, "Data");
+            session.Servers.Dispose();
+        });
         game.Do("click " + Panel + "CreateDeck");
         game.Do("type " + Panel + "SelectedDeck/Name Raid");
         game.Do("click " + Panel + "SaveDeck");
-        Assert.True(LocalDecks().ContainsKey("Raid"));
+        Assert.Equal(new[] { "Old", "Raid" }, LocalDecks().Keys.OrderBy(n => n));
     }
 
     [Fact]

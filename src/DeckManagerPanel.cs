@@ -853,6 +853,9 @@ public class DeckManagerPanel : SingletonBehaviourUI<DeckManagerPanel>
             currentLoadedDeckName = string.Empty;
             SelectedCards.Clear();
             deckBuilderSaveData.savedDecks.Clear();
+            // The server decks are deleted too, as deleting a deck does, so the next load does not bring them back.
+            GameData.instance.decks.ForEach(MainMenuManager._instance.deleteDeck);
+            GameData.instance.decks.Clear();
             UpdateCardsUi();
             UpdateSelectedCardsUi();
             // The cleared store is written to the save file, as deleting a deck does.

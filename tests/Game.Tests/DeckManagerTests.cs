@@ -174,7 +174,7 @@ public class DeckManagerTests
     }
 
     [Fact]
-    public void ResetClearsTheSavedDecksAndSavesNone()
+    public void ResetClearsTheSavedDecksHereAndOnTheServer()
     {
         using GameSession game = Open();
         game.Do("click " + Panel + "CreateDeck");
@@ -182,7 +182,7 @@ public class DeckManagerTests
         game.Do("click " + Panel + "SaveDeck");
         game.Do("click " + Panel + "ResetAllData");
         game.Do(Confirm);
-        Assert.Single(ServerDecks(game, "Raid"));
+        Assert.DoesNotContain(game.Servers.Collection("decks"), d => (string)d["player"]?["id"] == GameData.instance.getPlayer().id);
         Assert.Empty(LocalDecks());
     }
 

@@ -63,18 +63,18 @@ public class FanningCards : MonoBehaviour
         int half = numCards / 2;
 
         // Only the odd case's default; both branches below overwrite it.
-        Vector3 oddNewPosition = newPosition + (-oddBeforeMidcardsSpacing) * multiplerChange * half;
-        Vector3 oddNewRotation = newRotation + (-oddBeforeMidextraRotation) * half;
+        Vector3 slotPosition = newPosition + (-oddBeforeMidcardsSpacing) * multiplerChange * half;
+        Vector3 slotRotation = newRotation + (-oddBeforeMidextraRotation) * half;
 
         if (even)
         {
-            oddNewPosition = newPosition + (-evenBeforeMidcardsSpacing) * multiplerChange * half + evenoffset;
-            oddNewRotation = newRotation + (-evenBeforeMidextraRotation) * half;
+            slotPosition = newPosition + (-evenBeforeMidcardsSpacing) * multiplerChange * half + evenoffset;
+            slotRotation = newRotation + (-evenBeforeMidextraRotation) * half;
         }
         else
         {
-            oddNewPosition = newPosition + (-oddBeforeMidcardsSpacing) * multiplerChange * half + oddoffset;
-            oddNewRotation = newRotation + (-oddBeforeMidextraRotation) * half;
+            slotPosition = newPosition + (-oddBeforeMidcardsSpacing) * multiplerChange * half + oddoffset;
+            slotRotation = newRotation + (-oddBeforeMidextraRotation) * half;
         }
 
         for (int i = 0; i < numCards; i++)
@@ -95,16 +95,16 @@ public class FanningCards : MonoBehaviour
                 // so the layout does not fight the interaction.
                 if (!be.IsClicked && !be.IsDragged && !be.IsPlayingJumpAnimation)
                 {
-                    child.position = Vector3.MoveTowards(child.position, oddNewPosition, cardMoveSpeed * Time.deltaTime);
+                    child.position = Vector3.MoveTowards(child.position, slotPosition, cardMoveSpeed * Time.deltaTime);
                     // RotateTowards limits the step in degrees, so rotation moves at cardMoveSpeed
                     // degrees per second, the same number used for position units.
-                    child.rotation = Quaternion.RotateTowards(child.rotation, Quaternion.Euler(oddNewRotation), cardMoveSpeed * Time.deltaTime);
+                    child.rotation = Quaternion.RotateTowards(child.rotation, Quaternion.Euler(slotRotation), cardMoveSpeed * Time.deltaTime);
                 }
             }
             else
             {
-                child.position = Vector3.MoveTowards(child.position, oddNewPosition, cardMoveSpeed * Time.deltaTime);
-                child.rotation = Quaternion.RotateTowards(child.rotation, Quaternion.Euler(oddNewRotation), cardMoveSpeed * Time.deltaTime);
+                child.position = Vector3.MoveTowards(child.position, slotPosition, cardMoveSpeed * Time.deltaTime);
+                child.rotation = Quaternion.RotateTowards(child.rotation, Quaternion.Euler(slotRotation), cardMoveSpeed * Time.deltaTime);
             }
 
 
@@ -115,14 +115,14 @@ public class FanningCards : MonoBehaviour
                 if (i < half)
                 {
                     //Before midpoint
-                    oddNewPosition += evenBeforeMidcardsSpacing * multiplerChange;
-                    oddNewRotation += evenBeforeMidextraRotation;
+                    slotPosition += evenBeforeMidcardsSpacing * multiplerChange;
+                    slotRotation += evenBeforeMidextraRotation;
                 }
                 else
                 {
                     //After midpoint
-                    oddNewPosition += evenPastMidCardsSpacing * multiplerChange;
-                    oddNewRotation += evenPastMidExtraRotation;
+                    slotPosition += evenPastMidCardsSpacing * multiplerChange;
+                    slotRotation += evenPastMidExtraRotation;
                 }
             }
             else
@@ -130,14 +130,14 @@ public class FanningCards : MonoBehaviour
                 if (i < half)
                 {
                     //Before midpoint
-                    oddNewPosition += oddBeforeMidcardsSpacing * multiplerChange;
-                    oddNewRotation += oddBeforeMidextraRotation;
+                    slotPosition += oddBeforeMidcardsSpacing * multiplerChange;
+                    slotRotation += oddBeforeMidextraRotation;
                 }
                 else
                 {
                     //After midpoint
-                    oddNewPosition += oddPastMidCardsSpacing * multiplerChange;
-                    oddNewRotation += oddPastMidExtraRotation;
+                    slotPosition += oddPastMidCardsSpacing * multiplerChange;
+                    slotRotation += oddPastMidExtraRotation;
                 }
             }
         }

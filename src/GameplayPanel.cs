@@ -623,7 +623,7 @@ public class GameplayPanel : SingletonBehaviourUI<GameplayPanel>
         }
     }
 
-    IEnumerator ShowEndPopupsOnLoose()
+    IEnumerator ShowEndPopupsOnLose()
     {
         if(GameData.instance.loadingStatus.roomType == RoomType.Monster)
         {

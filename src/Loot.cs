@@ -82,7 +82,7 @@ public class Loot
     public void TrimLoot(int lootLength) 
     {
         int count = 0;
-        int count2 = 0;
+        int passes = 0;
         List<IDValue> cardsTrim = new List<IDValue>();        
         List<Crystal> crystalsTrim = new List<Crystal>();
         List<Token> tokensTrim = new List<Token>();
@@ -108,8 +108,8 @@ public class Loot
             }
 
             // Stops after lootLength + 1 passes so that all-empty lists cannot loop forever.
-            count2++;
-            if (count2 > lootLength) 
+            passes++;
+            if (passes > lootLength) 
             {
                 Debug.LogError("Loot trimming timeout");
                 break;

@@ -276,8 +276,8 @@ public class PlayableCard : MonoBehaviour, IEndDragHandler
 
                 if (card.card.nonEquippableModifier.crystalCost != null)
                     {
-                    int cristalCost = card.card.nonEquippableModifier.crystalCost.GetTotalCost();
-                        tip += "Combat Crystal Cost: " + cristalCost + "\n";
+                    int crystalCost = card.card.nonEquippableModifier.crystalCost.GetTotalCost();
+                        tip += "Combat Crystal Cost: " + crystalCost + "\n";
                         
 
                     }
@@ -289,8 +289,8 @@ public class PlayableCard : MonoBehaviour, IEndDragHandler
 
                 if (card.card.equippableModifier.crystalCost != null)
                 {
-                    int cristalCost = card.card.equippableModifier.crystalCost.GetTotalCost();
-                    tip += "Equip Crystal Cost: " + cristalCost + "\n";
+                    int crystalCost = card.card.equippableModifier.crystalCost.GetTotalCost();
+                    tip += "Equip Crystal Cost: " + crystalCost + "\n";
                 }
             }
 

@@ -68,7 +68,7 @@ public class WinPanel : SingletonBehaviourUI<WinPanel>
     
     void UpdateObtainedCardsUi()
     {
-        ClearLoseCardsUi();
+        ClearObtainedCardsUi();
         foreach (var item in PlayerStats.Instance.GameOver.ObtainedCards)
         {
             // A prefab is chosen by rarity; a rarity missing from the map throws.
@@ -79,7 +79,7 @@ public class WinPanel : SingletonBehaviourUI<WinPanel>
         }
     }
 
-    void ClearLoseCardsUi()
+    void ClearObtainedCardsUi()
     {
         // Destroy is deferred, so iterating forward by index still reaches each child.
         for (int i = 0; i < obtainedCardsContent.childCount; i++)

@@ -54,7 +54,7 @@ public class FanningCards : MonoBehaviour
         bool even = numCards % 2 == 0;
         // Spacing scales with screen width, so the fan spreads by the same share of the screen at
         // any resolution. Example: 1920 wide times 0.01 gives 19.2.
-        float multiplerChange = ((float)Screen.width * screenSizeMultipler);
+        float multiplerChange = (Screen.width * screenSizeMultipler);
 
         Vector3 newPosition = transform.position;
         Vector3 newRotation = transform.eulerAngles;

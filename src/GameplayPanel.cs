@@ -173,8 +173,6 @@ public class GameplayPanel : SingletonBehaviourUI<GameplayPanel>
     /// </summary>
     bool AreAllPlayerCardsUsed()
     {
-        var usesAll = true;
-
         foreach (var card in PlayerCardsHolder.GetComponentsInChildren<PlayableCard>())
         {
             if (!card.IsUsed)
@@ -185,7 +183,7 @@ public class GameplayPanel : SingletonBehaviourUI<GameplayPanel>
                 return false;
         }
 
-        return usesAll;
+        return true;
     }
 
     /// <summary>
@@ -219,8 +217,7 @@ public class GameplayPanel : SingletonBehaviourUI<GameplayPanel>
         // Random.Range with integers excludes the upper bound, so this rolls 1 to 6. The monster
         // roll adds 1 to maxValue for the same reason, so a die of 2 to 4 rolls 2, 3 or 4.
         GameData.instance.playerDiceNumber = Random.Range(1, 7);
-        var monsterDiceNumber = Random.Range(room.monster.dice.minValue, room.monster.dice.maxValue + 1);
-        GameData.instance.monsterDiceNumber = monsterDiceNumber;
+        GameData.instance.monsterDiceNumber = Random.Range(room.monster.dice.minValue, room.monster.dice.maxValue + 1);
 
         LeaveButton.interactable = false;
         SubmitButton.interactable = true;

@@ -69,8 +69,7 @@ public class LootSelection
         {
             List<Loot> lootList = lootMatrix.matrix[rarityTypeKeyString];
             // Next(n) returns from 0 to n-1, so any item in the list can be picked.
-            int num = random.Next(lootList.Count);
-            loot = lootList[num];
+            loot = lootList[random.Next(lootList.Count)];
         }
         if (loot == null) 
         {

@@ -104,10 +104,9 @@ public class MonsterRoomPanel : SingletonBehaviourUI<MonsterRoomPanel>
     {
         // The roll made when the room was set up (1 to 6) is the one shown, on a six-sided die.
         int maxValue = 6;
-        int calculatedDiceValue = value;
-        GameData.instance.playerDiceNumber = calculatedDiceValue;
+        GameData.instance.playerDiceNumber = value;
         // Event payload is {max, rolled}, for example {6, 2}.
-        int[] eventValues = new int[] {maxValue, calculatedDiceValue };
+        int[] eventValues = new int[] {maxValue, value };
         int total = GameData.instance.PlayerCardValueTotal + GameData.instance.playerDiceNumber;
         PlayerDiceContent.GetChild(0).GetComponent<TMP_Text>().text = "+" +
             GameData.instance.PlayerCardValueTotal +

@@ -119,7 +119,7 @@ public class PlayableCard : MonoBehaviour, IEndDragHandler
         
         if (!usePreloadedCard)
         {
-            var web = new WebRequest(this, _card.card.cardImage.url, (sprite) =>
+            new WebRequest(this, _card.card.cardImage.url, (sprite) =>
             {
                 if (currentRoom == RoomType.Trap)
                 {

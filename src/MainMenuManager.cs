@@ -500,12 +500,12 @@ public class MainMenuManager : MonoBehaviour {
             saveUserProfileRequest = null;
         }
 
-        StrapiSingle strapiSingleChar = new StrapiSingle();
+        StrapiSingle strapiSingleUserProfile = new StrapiSingle();
 
-        strapiSingleChar.data = userProfile.toPostable();
+        strapiSingleUserProfile.data = userProfile.toPostable();
 
         saveUserProfileRequest = new WebRequest(this,
-            strapiSingleChar,
+            strapiSingleUserProfile,
             GameConfig.getUserProfileEndpoint(),
             RequestMethod.POST,
                 EncodeMethod.JSON,
@@ -534,13 +534,13 @@ public class MainMenuManager : MonoBehaviour {
             savePlayerRequest = null;
         }
 
-        StrapiSingle strapiSingleChar = new StrapiSingle();
+        StrapiSingle strapiSinglePlayer = new StrapiSingle();
 
-        Player newSubject = new Player(null, GameData.instance.userProfile.keycloaksubject, null, null, null, null, null, null, null, null, null, null);
-        strapiSingleChar.data = newSubject.toPostable();
+        Player newPlayer = new Player(null, GameData.instance.userProfile.keycloaksubject, null, null, null, null, null, null, null, null, null, null);
+        strapiSinglePlayer.data = newPlayer.toPostable();
 
         savePlayerRequest = new WebRequest(this,
-            strapiSingleChar,
+            strapiSinglePlayer,
             GameConfig.getPlayerEndpoint(),
             RequestMethod.POST,
                 EncodeMethod.JSON,
@@ -1157,35 +1157,35 @@ public class MainMenuManager : MonoBehaviour {
         GameData.instance.loadingStatus.isShieldLoadedSuccessfully = new BooleanPlayerCardLoadedWrapper();
         GameData.instance.loadingStatus.isThrowingDagger1LoadedSuccessfully = new BooleanPlayerCardLoadedWrapper();
         GameData.instance.loadingStatus.isThrowingDagger2LoadedSuccessfully = new BooleanPlayerCardLoadedWrapper();
-        PlayerCard i1 = new PlayerCard(null, Card.createCard("5"), GameData.instance.getPlayer(), 2, 2);
-        fetchCard("5", GameData.instance.loadingStatus.isGladiusLoadedSuccessfully, i1);
+        PlayerCard gladius = new PlayerCard(null, Card.createCard("5"), GameData.instance.getPlayer(), 2, 2);
+        fetchCard("5", GameData.instance.loadingStatus.isGladiusLoadedSuccessfully, gladius);
 
-        PlayerCard i2 = new PlayerCard(null, Card.createCard("12"), GameData.instance.getPlayer(), 2, 2);
-        fetchCard("12", GameData.instance.loadingStatus.isShieldLoadedSuccessfully, i2);
+        PlayerCard shield = new PlayerCard(null, Card.createCard("12"), GameData.instance.getPlayer(), 2, 2);
+        fetchCard("12", GameData.instance.loadingStatus.isShieldLoadedSuccessfully, shield);
 
-        PlayerCard i3 = new PlayerCard(null, Card.createCard("2"), GameData.instance.getPlayer(), 2, 2);
-        fetchCard("2", GameData.instance.loadingStatus.isThrowingDagger1LoadedSuccessfully, i3);
+        PlayerCard throwingDagger1 = new PlayerCard(null, Card.createCard("2"), GameData.instance.getPlayer(), 2, 2);
+        fetchCard("2", GameData.instance.loadingStatus.isThrowingDagger1LoadedSuccessfully, throwingDagger1);
 
-        PlayerCard i4 = new PlayerCard(null, Card.createCard("2"), GameData.instance.getPlayer(), 2, 2);
-        fetchCard("2", GameData.instance.loadingStatus.isThrowingDagger2LoadedSuccessfully, i4);
+        PlayerCard throwingDagger2 = new PlayerCard(null, Card.createCard("2"), GameData.instance.getPlayer(), 2, 2);
+        fetchCard("2", GameData.instance.loadingStatus.isThrowingDagger2LoadedSuccessfully, throwingDagger2);
 
         List<PlayerCard> cards = new List<PlayerCard>();
-        cards.Add(i1);
-        cards.Add(i2);
-        cards.Add(i3);
-        cards.Add(i4);
+        cards.Add(gladius);
+        cards.Add(shield);
+        cards.Add(throwingDagger1);
+        cards.Add(throwingDagger2);
 
-        createPlayerCard(i1, GameData.instance.loadingStatus.isGladiusLoadedSuccessfully);
-        GameData.instance.AddPlayerCardInHand(i1);
+        createPlayerCard(gladius, GameData.instance.loadingStatus.isGladiusLoadedSuccessfully);
+        GameData.instance.AddPlayerCardInHand(gladius);
 
-        createPlayerCard(i2, GameData.instance.loadingStatus.isShieldLoadedSuccessfully);
-        GameData.instance.AddPlayerCardInHand(i2);
+        createPlayerCard(shield, GameData.instance.loadingStatus.isShieldLoadedSuccessfully);
+        GameData.instance.AddPlayerCardInHand(shield);
 
-        createPlayerCard(i3, GameData.instance.loadingStatus.isThrowingDagger1LoadedSuccessfully);
-        GameData.instance.AddPlayerCardInHand(i3);
+        createPlayerCard(throwingDagger1, GameData.instance.loadingStatus.isThrowingDagger1LoadedSuccessfully);
+        GameData.instance.AddPlayerCardInHand(throwingDagger1);
 
-        createPlayerCard(i4, GameData.instance.loadingStatus.isThrowingDagger2LoadedSuccessfully);
-        GameData.instance.AddPlayerCardInHand(i4);
+        createPlayerCard(throwingDagger2, GameData.instance.loadingStatus.isThrowingDagger2LoadedSuccessfully);
+        GameData.instance.AddPlayerCardInHand(throwingDagger2);
 
         var deck = new Deck(null, true, "initial hand", GameData.instance.getPlayer(), cards);
 
@@ -1582,8 +1582,8 @@ public class MainMenuManager : MonoBehaviour {
                               // responses are ignored. A trap card with no special abilities
                               // therefore stops the rest of the trap hand from being added.
                               if (!GameData.instance.loadingStatus.isTrapCardLoadingComplete) {
-                                  Card card2 = Card.fromJSON(sanitizeAPI.sanitizeSingle(response));
-                                  GameData.instance.trapHandCards.Add(PlayerCard.getInstance(card2, null));
+                                  Card trapCard = Card.fromJSON(sanitizeAPI.sanitizeSingle(response));
+                                  GameData.instance.trapHandCards.Add(PlayerCard.getInstance(trapCard, null));
                                   if (GameData.instance.trapHandCards.Count == GameData.instance.getCurrentRoom().trapRoom.traps.Count) {
                                       GameData.instance.loadingStatus.isTrapCardLoadingComplete = true;
                                       GameData.instance.loadingStatus.isTrapCardLoadingSuccessfully = true;

@@ -19,7 +19,7 @@ class LeftDungeonMessageSend
     /// Opens a new connection, sends one message of the form {"id": dungeonId}, then closes.
     /// Returns 0 on success, or 1 after logging any exception, with no retry.
     /// </summary>
-    static async Task<int> SslConnectionTestAsync(string brokerUrl, string address, string certfile, string dungeonId)
+    static async Task<int> SendMessageAsync(string brokerUrl, string address, string certfile, string dungeonId)
     {
         try
         {
@@ -32,7 +32,7 @@ class LeftDungeonMessageSend
             cf.TCP.ReceiveTimeout = 30000;
             // Accepts the broker certificate when no policy errors are reported, or when its hash
             // equals that of the file at certfile. The file is reread on every callback.
-            cf.SSL.RemoteCertificateValidationCallback = (a, b, c, d) => d == SslPolicyErrors.None || (b != null && b.GetCertHashString() == X509Certificate.CreateFromCertFile(certfile).GetCertHashString());
+            cf.SSL.RemoteCertificateValidationCallback = (sender, certificate, chain, sslPolicyErrors) => sslPolicyErrors == SslPolicyErrors.None || (certificate != null && certificate.GetCertHashString() == X509Certificate.CreateFromCertFile(certfile).GetCertHashString());
             cf.SSL.ClientCertificates.Add(X509Certificate.CreateFromCertFile(certfile));
             cf.SSL.CheckCertificateRevocation = false;
 
@@ -74,6 +74,6 @@ class LeftDungeonMessageSend
         Console.WriteLine("data path is: " + UnityEngine.Application.dataPath);
         // The task is not awaited, so sendMessage returns before the send completes and the 0/1
         // result is dropped.
-        SslConnectionTestAsync(brokerUrl, address, UnityEngine.Application.dataPath + "/Resources/broker.crt", dungeonId);
+        SendMessageAsync(brokerUrl, address, UnityEngine.Application.dataPath + "/Resources/broker.crt", dungeonId);
     }
 }

@@ -19,7 +19,7 @@ class PlayerCardMessageSend
     /// Same connection flow as LeftDungeonMessageSend. The body is the card wrapped as StrapiSingle
     /// data, with the addingCard and removingCard flags beside its fields, sent as a JSON string.
     /// </summary>
-    static async Task<int> SslConnectionTestAsync(string brokerUrl, string address, string certfile, PlayerCard playerCard, bool addingCard, bool removingCard)
+    static async Task<int> SendMessageAsync(string brokerUrl, string address, string certfile, PlayerCard playerCard, bool addingCard, bool removingCard)
     {
         try
         {
@@ -31,7 +31,7 @@ class PlayerCardMessageSend
             cf.TCP.ReceiveTimeout = 30000;
             // Accepts the broker certificate when no policy errors are reported, or when its hash
             // matches the file at certfile, reread on each callback.
-            cf.SSL.RemoteCertificateValidationCallback = (a, b, c, d) => d == SslPolicyErrors.None || (b != null && b.GetCertHashString() == X509Certificate.CreateFromCertFile(certfile).GetCertHashString());
+            cf.SSL.RemoteCertificateValidationCallback = (sender, certificate, chain, sslPolicyErrors) => sslPolicyErrors == SslPolicyErrors.None || (certificate != null && certificate.GetCertHashString() == X509Certificate.CreateFromCertFile(certfile).GetCertHashString());
             cf.SSL.ClientCertificates.Add(X509Certificate.CreateFromCertFile(certfile));
             cf.SSL.CheckCertificateRevocation = false;
 
@@ -74,6 +74,6 @@ class PlayerCardMessageSend
 
         // Not awaited. The call returns immediately, and exceptions are logged inside the task
         // rather than thrown here.
-        SslConnectionTestAsync(brokerUrl, address, UnityEngine.Application.dataPath + "/Resources/broker.crt", card, addingCard, removingCard);
+        SendMessageAsync(brokerUrl, address, UnityEngine.Application.dataPath + "/Resources/broker.crt", card, addingCard, removingCard);
     }
 }

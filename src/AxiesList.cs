@@ -37,8 +37,8 @@ public class AxiesList
     public object toPostable()
     {
 
-        JObject s = (JObject) JsonConvert.DeserializeObject(JsonConvert.SerializeObject(this));
-        s.Property("id")?.Remove();
-        return s;
+        JObject jsonObject = (JObject) JsonConvert.DeserializeObject(JsonConvert.SerializeObject(this));
+        jsonObject.Property("id")?.Remove();
+        return jsonObject;
     }
 }

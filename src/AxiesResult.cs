@@ -36,8 +36,8 @@ public class AxiesResult
     {
 
         // Removes only a top-level "id". Any ids inside the results entries are kept.
-        JObject s = (JObject) JsonConvert.DeserializeObject(JsonConvert.SerializeObject(this));
-        s.Property("id")?.Remove();
-        return s;
+        JObject jsonObject = (JObject) JsonConvert.DeserializeObject(JsonConvert.SerializeObject(this));
+        jsonObject.Property("id")?.Remove();
+        return jsonObject;
     }
 }

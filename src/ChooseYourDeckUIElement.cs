@@ -9,7 +9,7 @@ public class ChooseYourDeckUiElement : MonoBehaviour
     
     [SerializeField] private TMP_Text deckNameText;
 
-    private SelectionHighlight _seletionHighlight;
+    private SelectionHighlight _selectionHighlight;
     private Button _button;
     /// <summary>
     /// One args object is reused for every click, so a handler that keeps it will see deck
@@ -33,14 +33,14 @@ public class ChooseYourDeckUiElement : MonoBehaviour
     {
         get
         {
-            if (_seletionHighlight == null)
+            if (_selectionHighlight == null)
             {
-                _seletionHighlight = GetComponent<SelectionHighlight>();
+                _selectionHighlight = GetComponent<SelectionHighlight>();
             }
 
-            return _seletionHighlight;
+            return _selectionHighlight;
         }
-        private set => _seletionHighlight = value;
+        private set => _selectionHighlight = value;
     }
 
     public Button Button

@@ -274,17 +274,17 @@ public class DeckBuilderCardUi : MonoBehaviour, IPointerDownHandler
                 powerCountText.text = battlebonusText;
             }
 
-            int value2 = 0;
+            int totalCost = 0;
             if (card.card.nonEquippableModifier.crystalCost != null && card != null)
             {
                 
-                value2 = card.card.nonEquippableModifier.crystalCost.GetTotalCost();
+                totalCost = card.card.nonEquippableModifier.crystalCost.GetTotalCost();
             }
 
             if(costCountText != null)
             {
                 // The stored cost is shown negated: 4 shows "-4", -2 shows "+2", 0 shows "0".
-                costCountText.text = value2 > 0 ? "-" + value2 : value2 < 0 ? "+" + (value2 * -1) : "0";
+                costCountText.text = totalCost > 0 ? "-" + totalCost : totalCost < 0 ? "+" + (totalCost * -1) : "0";
             }
 
 
@@ -316,8 +316,8 @@ public class DeckBuilderCardUi : MonoBehaviour, IPointerDownHandler
 
                 if (card.card.nonEquippableModifier.crystalCost != null)
                 {
-                    int value2 = card.card.nonEquippableModifier.crystalCost.GetTotalCost();
-                    tooltip += "Combat Crystal Cost: " + GetSymbol(value2, true) + Mathf.Abs(value2) + "\n";                   
+                    int totalCost = card.card.nonEquippableModifier.crystalCost.GetTotalCost();
+                    tooltip += "Combat Crystal Cost: " + GetSymbol(totalCost, true) + Mathf.Abs(totalCost) + "\n";                   
                 }                
             }
 
@@ -328,8 +328,8 @@ public class DeckBuilderCardUi : MonoBehaviour, IPointerDownHandler
 
                 if (card.card.equippableModifier.crystalCost != null)
                 {
-                    int value2 = card.card.equippableModifier.crystalCost.GetTotalCost();
-                    tooltip += "Equip Crystal Cost: " + GetSymbol(value2, true) + Mathf.Abs(value2) + "\n";
+                    int totalCost = card.card.equippableModifier.crystalCost.GetTotalCost();
+                    tooltip += "Equip Crystal Cost: " + GetSymbol(totalCost, true) + Mathf.Abs(totalCost) + "\n";
                 }
             }
 

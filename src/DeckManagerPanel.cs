@@ -145,7 +145,7 @@ public class DeckManagerPanel : SingletonBehaviourUI<DeckManagerPanel>
         DeckBuilderCardUi.OnDeckBuilderCardSelected += DeckBuilderCardUi_OnDeckBuilderCardSelected;
         DeckBuilderSelectedCardUi.OnSelectedCardClick += DeckBuilderSelectedCardUi_OnSelectedCardClick;
         SavedDeckUiElement.OnClicked += SavedDeckUiElement_OnClicked;
-        searchInputField.onValueChanged.AddListener(SarchInputField_OnValueChanged);
+        searchInputField.onValueChanged.AddListener(SearchInputField_OnValueChanged);
         selectedToggle.onValueChanged.AddListener(SelectedToggle_OnValueChanged);
         createDeckButton.onClick.AddListener(createDeckButton_OnClick);
         // Removing first keeps the save handler registered once even if OnEnable runs twice
@@ -219,9 +219,9 @@ public class DeckManagerPanel : SingletonBehaviourUI<DeckManagerPanel>
         backSideButton.gameObject.SetActive(false);
     }
 
-    private void deckNameInputField_OnEndEdit(string arg0)
+    private void deckNameInputField_OnEndEdit(string deckName)
     {
-        RenameDeck(arg0);
+        RenameDeck(deckName);
     }
 
     private void saveDeckButton_OnClick()
@@ -252,22 +252,22 @@ public class DeckManagerPanel : SingletonBehaviourUI<DeckManagerPanel>
         backSideButton.gameObject.SetActive(true);
     }
 
-    private void SelectedToggle_OnValueChanged(bool arg0)
+    private void SelectedToggle_OnValueChanged(bool isOn)
     {
         // Only a loaded deck can be marked selected, because the flag is stored on the entry keyed
         // by currentLoadedDeckName; a typed name not yet saved has no entry.
         if(currentLoadedDeckName.IsNullOrWhitespace() || !deckBuilderSaveData.savedDecks.ContainsKey(currentLoadedDeckName))
         {
-            if (arg0) Singleton<PromptPopup>.Instance.ShowMessage("No deck is loaded so you there is nothing to select!", null, null, null, null, "OK", "");
+            if (isOn) Singleton<PromptPopup>.Instance.ShowMessage("No deck is loaded so you there is nothing to select!", null, null, null, null, "OK", "");
             // Setting isOn back to false fires this handler again with false, which returns here.
             selectedToggle.isOn = false;
             return;
         } 
 
-        deckBuilderSaveData.savedDecks[currentLoadedDeckName].selected = arg0;
+        deckBuilderSaveData.savedDecks[currentLoadedDeckName].selected = isOn;
     }
 
-    private void SarchInputField_OnValueChanged(string arg0)
+    private void SearchInputField_OnValueChanged(string searchText)
     {
         UpdateCardsUi();
     }
@@ -378,7 +378,7 @@ public class DeckManagerPanel : SingletonBehaviourUI<DeckManagerPanel>
         DeckBuilderCardUi.OnDeckBuilderCardSelected -= DeckBuilderCardUi_OnDeckBuilderCardSelected;
         DeckBuilderSelectedCardUi.OnSelectedCardClick -= DeckBuilderSelectedCardUi_OnSelectedCardClick;
         SavedDeckUiElement.OnClicked -= SavedDeckUiElement_OnClicked;
-        searchInputField.onValueChanged.RemoveListener(SarchInputField_OnValueChanged);
+        searchInputField.onValueChanged.RemoveListener(SearchInputField_OnValueChanged);
         selectedToggle.onValueChanged.RemoveListener(SelectedToggle_OnValueChanged);
         createDeckButton.onClick.RemoveListener(createDeckButton_OnClick);
         saveDeckButton.onClick.RemoveListener(saveDeckButton_OnClick);

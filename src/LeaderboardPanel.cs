@@ -54,7 +54,6 @@ public class LeaderboardPanel : SingletonBehaviourUI<LeaderboardPanel>
     private IEnumerator UpdateLeaderboardContentRoutine(List<LeaderboardData> playersLeaderboardData)
     {
         isUpdating = true;
-        Color leaderboardBackgroundColor = Color.white;
 
         fetchLeaders();
 

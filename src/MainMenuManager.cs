@@ -1417,8 +1417,8 @@ public class MainMenuManager : MonoBehaviour {
 
         byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(bodyJsonObject.ToString().ToCharArray());
 
-        wr.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-        wr.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+        wr.uploadHandler = new UploadHandlerRaw(bodyRaw);
+        wr.downloadHandler = new DownloadHandlerBuffer();
 
         wr.SetRequestHeader("Content-Type", "application/json");
         wr.timeout = 10;

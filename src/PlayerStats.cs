@@ -143,13 +143,11 @@ public class PlayerStats : Singleton<PlayerStats>
     /// </summary>
     private void createPlayerStats(PlayerStat playerStat)
     {
-        WebRequest _createPlayerStatRequest = null;
-
         var singleData = new StrapiSingle();
         singleData.data = playerStat.toPostable();
-        _createPlayerStatRequest = new WebRequest(
+        new WebRequest(
             this,
-            (System.Object)singleData,
+            singleData,
             GameConfig.getPlayerStatsEndpoint(),
             RequestMethod.POST,
             EncodeMethod.JSON,
@@ -204,7 +202,7 @@ public class PlayerStats : Singleton<PlayerStats>
         singleData.data = playerStat.toPostableWithId();
         updatePlayerStatRequest = new WebRequest(
             this,
-            (System.Object)singleData,
+            singleData,
             GameConfig.getPlayerStatsEndpoint() + "/" + playerStat.id,
             RequestMethod.PUT,
             EncodeMethod.JSON,
@@ -391,8 +389,7 @@ public class PlayerStats : Singleton<PlayerStats>
 
     private QuestRoom GetQuestsGivingRoomData()
     {
-        QuestRoom questRoom = mockData.questRoom;
-        return questRoom;
+        return mockData.questRoom;
     }
 
     private List<LeaderboardData> GetLeaderboard()

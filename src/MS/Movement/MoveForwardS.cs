@@ -14,8 +14,8 @@ namespace MS.Movement
         private bool movingRight = true;
 
         private Vector3 center;
-        private Vector3 rightPoint;
         private Vector3 leftPoint;
+        private Vector3 rightPoint;
 
         private float lerp;
 
@@ -45,9 +45,9 @@ namespace MS.Movement
             // carry it.
             center = new Vector3(center.x, transform.position.y, transform.position.z);
 
-            // Despite the names, leftPoint sits at +width and rightPoint at -width on x.
-            leftPoint = new Vector3(center.x + horizontalMoveWidth, transform.position.y, transform.position.z);
-            rightPoint = new Vector3(center.x - horizontalMoveWidth, transform.position.y, transform.position.z);
+            // rightPoint sits at +width and leftPoint at -width on x.
+            rightPoint = new Vector3(center.x + horizontalMoveWidth, transform.position.y, transform.position.z);
+            leftPoint = new Vector3(center.x - horizontalMoveWidth, transform.position.y, transform.position.z);
 
             if (movingRight)
             {
@@ -75,7 +75,7 @@ namespace MS.Movement
             }
 
             // The sway runs on the straight line between the two points.
-            transform.position = Vector3.Lerp(rightPoint, leftPoint, lerp);
+            transform.position = Vector3.Lerp(leftPoint, rightPoint, lerp);
         }
     }
 }

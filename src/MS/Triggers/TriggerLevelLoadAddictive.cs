@@ -40,13 +40,13 @@ namespace MS.Triggers
             // Synchronous additive load; the new scene appears on the next frame.
             SceneManager.LoadScene(levelToLoad.level.levelName, LoadSceneMode.Additive);
 
-            var loadSceneAsync = SceneManager.UnloadSceneAsync(levelToUnload.level.levelName);
+            var unloadSceneAsync = SceneManager.UnloadSceneAsync(levelToUnload.level.levelName);
 
             // Waits a frame so the loaded scene is ready before polling the unload.
             yield return null;
 
             // Wait until the old scene fully unloads
-            while (!loadSceneAsync.isDone)
+            while (!unloadSceneAsync.isDone)
             {
                 yield return null;
             }

@@ -33,7 +33,7 @@ namespace MS.Manager
             SceneManager.sceneLoaded += SceneManager_sceneLoaded;
         }
 
-        private void SceneManager_sceneLoaded(Scene arg0, LoadSceneMode arg1)
+        private void SceneManager_sceneLoaded(Scene scene, LoadSceneMode mode)
         {
             StopAllCoroutines();
         }

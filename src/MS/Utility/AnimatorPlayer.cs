@@ -81,10 +81,10 @@ namespace MS.Utility
             for (int i = first; i < end; i++)
             {
                 // A state with a shorter delay has already played for the difference.
-                float d = animatorStates[i].delayAnimation - delay + animatorStates[i].animator.GetCurrentAnimatorStateInfo(animatorStates[i].stateLayerIndex).length;
-                if (d > duration)
+                float remaining = animatorStates[i].delayAnimation - delay + animatorStates[i].animator.GetCurrentAnimatorStateInfo(animatorStates[i].stateLayerIndex).length;
+                if (remaining > duration)
                 {
-                    duration = d;
+                    duration = remaining;
                 }
             }
 

@@ -102,21 +102,21 @@ namespace MS.Utility
 			// The grid starts at local zero and grows along +x per column and +y per row; 3x2 with
 			// spacing 1 ends at (2, 1).
 			Vector3 initialPosition = Vector3.zero;
-			Vector3 nextSpawPosition = initialPosition;
+			Vector3 nextSpawnPosition = initialPosition;
 
 			for ( int row = 0; row < this.rows; row++ )
 			{
 				for ( int column = 0; column < this.columns; column++ )
 				{
-					this.spawnedObjects.Add( this.SpawnObject( nextSpawPosition ) );
+					this.spawnedObjects.Add( this.SpawnObject( nextSpawnPosition ) );
 
-					nextSpawPosition.x += this.horizontalDistance;
+					nextSpawnPosition.x += this.horizontalDistance;
 				}
 
 				// x goes back to the start at each new row, while y keeps building up.
-				nextSpawPosition.x = initialPosition.x;
+				nextSpawnPosition.x = initialPosition.x;
 
-				nextSpawPosition.y += this.verticalDistance;
+				nextSpawnPosition.y += this.verticalDistance;
 			}
 
 			Debug.Log( "Row/Column spawning completed." );
@@ -126,7 +126,7 @@ namespace MS.Utility
 		private IEnumerator SpawnRoutine()
 		{
 			Vector3 initialPosition = Vector3.zero;
-			Vector3 nextSpawPosition = initialPosition;
+			Vector3 nextSpawnPosition = initialPosition;
 
 			// A 0-second WaitForSeconds still yields, so the first spawn is at least one frame
 			// after Spawn.
@@ -137,18 +137,18 @@ namespace MS.Utility
 				for ( int column = 0; column < this.columns; column++ )
 				{
 
-					this.spawnedObjects.Add( this.SpawnObject( nextSpawPosition ) );
+					this.spawnedObjects.Add( this.SpawnObject( nextSpawnPosition ) );
 
-					nextSpawPosition.x += this.horizontalDistance;
+					nextSpawnPosition.x += this.horizontalDistance;
 
 					// The wait also comes after the last object, so the completion log arrives one
 					// delay later.
 					yield return this.wait_spawnDelay;
 				}
 
-				nextSpawPosition.x = initialPosition.x;
+				nextSpawnPosition.x = initialPosition.x;
 
-				nextSpawPosition.y += this.verticalDistance;
+				nextSpawnPosition.y += this.verticalDistance;
 			}
 
 			Debug.Log( "Row/Column spawning completed." );

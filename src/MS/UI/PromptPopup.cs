@@ -71,7 +71,7 @@ namespace MS.UI
         [RuntimeInitializeOnLoadMethod]
         public static void OnInitializeOnLoad()
         {
-            var popup = Instantiate(Resources.Load<GameObject>("Prompt Popup"));
+            Instantiate(Resources.Load<GameObject>("Prompt Popup"));
             Debug.Log("Instantiated Prompt Popup");
         }
 

@@ -84,7 +84,7 @@ namespace MS.Utility
 			}
 			else
 			{
-				Singleton<UpdateManager>.Instance.DelayMethodCall( this.delay, new Action( this.ToggleColliders ) );
+				Singleton<UpdateManager>.Instance.DelayMethodCall( this.delay, this.ToggleColliders );
 			}
 		}
 

@@ -163,7 +163,7 @@ namespace MS.Utility
 			// or less.
 			if ( this.delay > 0 )
 			{
-				Singleton<UpdateManager>.Instance.DelayMethodCall( this.delay, new Action( this.SetValue ) );
+				Singleton<UpdateManager>.Instance.DelayMethodCall( this.delay, this.SetValue );
 			}
 			else
 			{

@@ -47,7 +47,7 @@ namespace MS.Utility
 			}
 			else
 			{
-				Singleton<UpdateManager>.Instance.DelayMethodCall( this.delay, new Action( this.ToggleObjects ) );
+				Singleton<UpdateManager>.Instance.DelayMethodCall( this.delay, this.ToggleObjects );
 			}
 		}
 
